@@ -1,0 +1,48 @@
+using Radiant.Boxes;
+using UnityEngine;
+
+class DeathTrapTile : Tile, IInteractableWorldObject {
+
+	public void Interact(RaycastHit hit) {
+		// Fluid particles are skipped in the Forest environment and for collision traps.
+		if (Type != TileType.DeathTile || EnvironmentController.CurrentEnvironment == EnvironmentType.Forest) {
+			return;
+		}
+
+		EnvironmentController.SpawnFluidParticles(hit);
+	}
+
+	protected override void OnTriggerEnter(Collider other) {
+		var movableObject = other.GetComponentInParent<UnityBoardObject>() as IMovableObject;
+
+		// Only the object flagged as dying by MoveIntoDeathTrap is handled; other objects passing
+		// through the trigger are ignored.
+		if (!EnvironmentController.IsDyingObject(movableObject)) {
+			return;
+		}
+
+		if (Type == TileType.DeathTile)
+		{
+		    if (EnvironmentController.CurrentEnvironment != EnvironmentType.Forest) {
+				EnvironmentController.PlayFallThroughTrapParticles(transform.position);
+			}
+
+			EnvironmentController.PlayFallThroughTrapSound(movableObject.Type, false);
+			movableObject.ShrinkAndDestroy(0, 2f);
+		}
+		else if (Type == TileType.CollisionDeathTile)
+		{
+		    // Turning the collider off first keeps it from firing further triggers while it
+		    // shrinks.
+		    other.enabled = false; // Disable the collider on the object immediately
+			movableObject.ShrinkAndDestroy(COLLISION_SHRINK_DELAY, 1f);
+			EnvironmentController.PlayCollisionTrapSound(movableObject.Type);
+			EnvironmentController.PlayCollisionTrapParticles(transform.position);
+			Punch();
+		}
+
+		// Clearing the flag lets the next object that moves into a trap be handled.
+		EnvironmentController.DyingObject = null;
+	}
+
+}
