@@ -249,7 +249,7 @@ public abstract class AToken :
 
             // These two kinds also have an inner branch whose slot height counts; the cast assumes
             // both are TwoBranchToken.
-            if (token.TokenType == ActionType.IF || token.TokenType == ActionType.REPEAT)
+            if (token.TokenType == ActionType.If || token.TokenType == ActionType.RepeatUntil)
                 height += ((TwoBranchToken)token).InsideBranchPlacement.LayoutElement.preferredHeight;
         }
         return height;

@@ -57,7 +57,7 @@ public sealed class BalloonPatch : UnityBoardObject
     {
         get
         {
-            return BoardObjectType.BalloonPatch;
+            return BoardObjectType.Victory;
         }
     }
 
@@ -153,10 +153,10 @@ public sealed class BalloonPatch : UnityBoardObject
     {
         switch (enemy.Type)
         {
-            case BoardObjectType.GuardEnemy:
+            case BoardObjectType.StaticEnemy:
                 SetElevation(ELEVATION_HEIGHT_WHEN_STATIC_ENEMY_JUMPS);
                 break;
-            case BoardObjectType.GuardLineOfSightEnemy:
+            case BoardObjectType.LineOfSightEnemy:
                 SetElevation(ELEVATION_HEIGHT_WHEN_LOS_ENEMY_JUMPS);
                 break;
         }

@@ -7,6 +7,6 @@ public class BoxIslandGameVersion : MonoBehaviour
     /// </summary>
     static BoxIslandGameVersion()
     {
-        GameController.GameEdition = GameEdition.BoxIsland;
+        GameController.GameEdition = GameEdition.Normal;
     }
 }

@@ -147,7 +147,7 @@ public class CameraController : MonoBehaviour
         // rig returns to _resetPoint.
         _cameraResetPoint = Camera.transform.localPosition;
 
-        float finalScale = (UIController.AspectRatio == AspectRatio.Aspect16x9)
+        float finalScale = (UIController.AspectRatio == AspectRatio.SixteenByNine)
                                ? ZOOM_FOR_16_9_Aspect
                                : ZOOM_FOR_4_3_Aspect;
         // Wider boards zoom further out: width 10 at 16:9 gives a scale of 0.5 + 1.0 = 1.5.

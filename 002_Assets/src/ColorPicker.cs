@@ -125,19 +125,19 @@ public class ColorPicker : MonoBehaviour
 			switch (colorButton.Key)
 			{
 				case ColorButtonType.Yellow:
-					show = board.Any(t => t.Value == TileType.Yellow);
+					show = board.Any(t => t.Value == TileType.YellowTile);
 					break;
 
 				case ColorButtonType.Blue:
-					show = board.Any(t => t.Value == TileType.Blue);
+					show = board.Any(t => t.Value == TileType.BlueTile);
 					break;
 
 				case ColorButtonType.Red:
-					show = board.Any(t => t.Value == TileType.Red);
+					show = board.Any(t => t.Value == TileType.RedTile);
 					break;
 
 				case ColorButtonType.Green:
-					show = board.Any(t => t.Value == TileType.Green);
+					show = board.Any(t => t.Value == TileType.GreenTile);
 					break;
 				default:
 					break;

@@ -5,7 +5,7 @@ class DeathTrapTile : Tile, IInteractableWorldObject {
 
 	public void Interact(RaycastHit hit) {
 		// Fluid particles are skipped in the Forest environment and for collision traps.
-		if (Type != TileType.DeathTile || EnvironmentController.CurrentEnvironment == EnvironmentType.Forest) {
+		if (Type != TileType.FallThroughDeathTrapTile || EnvironmentController.CurrentEnvironment == EnvironmentType.Forest) {
 			return;
 		}
 
@@ -21,7 +21,7 @@ class DeathTrapTile : Tile, IInteractableWorldObject {
 			return;
 		}
 
-		if (Type == TileType.DeathTile)
+		if (Type == TileType.FallThroughDeathTrapTile)
 		{
 		    if (EnvironmentController.CurrentEnvironment != EnvironmentType.Forest) {
 				EnvironmentController.PlayFallThroughTrapParticles(transform.position);
@@ -30,7 +30,7 @@ class DeathTrapTile : Tile, IInteractableWorldObject {
 			EnvironmentController.PlayFallThroughTrapSound(movableObject.Type, false);
 			movableObject.ShrinkAndDestroy(0, 2f);
 		}
-		else if (Type == TileType.CollisionDeathTile)
+		else if (Type == TileType.CollisionDeathTrapTile)
 		{
 		    // Turning the collider off first keeps it from firing further triggers while it
 		    // shrinks.

@@ -108,14 +108,14 @@ public class EnvironmentController : MonoBehaviour
         AudioClip clip = null;
         switch (type)
         {
-            case BoardObjectType.MovableHero:
+            case BoardObjectType.PlayerCharacter:
                 if (exception)
                     clip = s_instance.HeroFallException;
                 else
                     clip = s_instance.HeroFall;
                 break;
-            case BoardObjectType.MovableEnemyAggressive:
-            case BoardObjectType.MovableEnemyPassive:
+            case BoardObjectType.LineOfSightEnemy:
+            case BoardObjectType.StaticEnemy:
                 if (exception)
                     clip = s_instance.EnemyFallException;
                 else
@@ -137,13 +137,13 @@ public class EnvironmentController : MonoBehaviour
         AudioClip clip = null;
         switch (type)
         {
-            case BoardObjectType.MovableHero:
+            case BoardObjectType.PlayerCharacter:
                 clip = s_instance.HeroCollide;
                 break;
-            case BoardObjectType.MovableEnemyAggressive:
+            case BoardObjectType.LineOfSightEnemy:
                 clip = s_instance.EnemyCollide;
                 break;
-            case BoardObjectType.MovableEnemyPassive:
+            case BoardObjectType.StaticEnemy:
                 clip = s_instance.EnemyCollide;
                 break;
             case BoardObjectType.MovableBox:

@@ -34,7 +34,7 @@ public abstract class ForcedTutorialManager : MonoBehaviour
   public int TutorialLevelId 
   {
     get{ 
-      return GameController.GameEdition == GameEditions.BoxIsland ? BoxIslandLevelId : HourOfCodeLevelId; 
+      return GameController.GameEdition == GameEdition.Normal ? BoxIslandLevelId : HourOfCodeLevelId; 
     }
   }
 
@@ -58,7 +58,7 @@ public abstract class ForcedTutorialManager : MonoBehaviour
         if (token.gameObject.activeSelf &&
             !token.BeingDragged &&
             !token.IsTutorialSpawnedToken &&
-            token.TokenType != ActionType.Start &&
+            token.TokenType != ActionType.OnStart &&
             token.Parent == null)
         { 
           token.gameObject.SetActive( false );

@@ -24,7 +24,7 @@ public class HeroTrail : UnityBoardObject<SimpleBoardObject>
 
         var tile = GetComponentInParent<Tile>();
         // Any tile other than White counts as colored and uses the colored trail.
-        _isColoredTile = tile.Type != TileType.White;
+        _isColoredTile = tile.Type != TileType.WhiteTile;
 
         var trailObject = _isColoredTile ? ColoredTileTrail : WhiteTileTrail;
         trailObject.SetActive(true);

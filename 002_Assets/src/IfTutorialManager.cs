@@ -32,7 +32,7 @@ public class IfTutorialManager : ForcedTutorialManager
       var eventHandler = UIController.OnStartToken;
 
       // The preset tokens are counted silently so they do not show up in the player's score.
-      var tokenCount = eventHandler.AssembleTokenTree("RepeatUntil(OnYellow) { Forward }");
+      var tokenCount = eventHandler.AssembleTokenTree("RepeatUntil(OnYellow) { MoveWest }");
       UIController.StarMetric.UpdateTokenCountSilent( tokenCount );
       eventHandler.LastDefaultPlacement.AllowTokensToAttach = false;
 
@@ -97,7 +97,7 @@ public class IfTutorialManager : ForcedTutorialManager
 
       case ForceTutorialState.DragInSimpleToken:
         SimpleTokenDragger.gameObject.SetActive( true );
-        SimpleTokenDragger.TokenType = ActionType.Forward;
+        SimpleTokenDragger.TokenType = ActionType.MoveWest;
         SimpleTokenDragger.IsDraggingIntoBlock = true;
 
         // The step ends as soon as any Forward token sits anywhere in the tree under the start
@@ -105,7 +105,7 @@ public class IfTutorialManager : ForcedTutorialManager
         SimpleTokenDragger.DoneDraggingIntoBlockCallBack = () =>
         {
           foreach (var token in UIController.OnStartToken.GetAllChildTokens())
-            if (token.TokenType == ActionType.Forward)
+            if (token.TokenType == ActionType.MoveWest)
               return true;
 
           return false;
@@ -166,7 +166,7 @@ public class IfTutorialManager : ForcedTutorialManager
 
       case ForceTutorialState.DragInSimpleToken:
         foreach (var spawner in UIController.ToolBox.TokenSpawners)
-          spawner.Button.interactable = spawner.TokenType == ActionType.Forward;
+          spawner.Button.interactable = spawner.TokenType == ActionType.MoveWest;
         break;
 
       case ForceTutorialState.PressPlay:

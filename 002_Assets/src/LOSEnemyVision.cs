@@ -45,7 +45,7 @@ public class LOSEnemyVision : MonoBehaviour
     public bool IsDestroyed { get; set; }
 
     private readonly IEnumerable<BoardObjectType> _nonObscuringObjects = 
-        new[] { BoardObjectType.Token };
+        new[] { BoardObjectType.PlayerTrail };
 
     private Vector3 VisionScale { get { return transform.localScale; } set { transform.localScale = value; } }
 

@@ -56,7 +56,7 @@ public class TileManipulator : MonoBehaviour, IManipulator
     {
         if (IsPlacingObject)
         {
-            if (ObjectToPlace == BoardObjectType.Hero)
+            if (ObjectToPlace == BoardObjectType.PlayerCharacter)
             {
                 return new TileChanges
                 {
@@ -69,7 +69,7 @@ public class TileManipulator : MonoBehaviour, IManipulator
             {
                 return TileChanges.PlaceVictoryObject();
             }
-            if (ObjectToPlace != BoardObjectType.Empty)
+            if (ObjectToPlace != BoardObjectType.None)
             {
                 var BoardObject = BoardFactory.Get(ObjectToPlace);
                 return TileChanges.PlacingObject(BoardObject);

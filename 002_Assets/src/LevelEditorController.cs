@@ -187,7 +187,7 @@ public class LevelEditorController : MonoBehaviour
 
                 AddManipulator(manipulator);
                 manipulator.Setup(tileType);
-                if (tileType == TileType.Normal)
+                if (tileType == TileType.WhiteTile)
                 {
                     // Normal tiles become the default tool, though its toggle stays off because
                     // AddManipulator clears it.

@@ -139,7 +139,7 @@ public class OnStartToken : SimpleToken
         GetComponentInChildren<Text> ().text = LanguageManager.Instance.GetTextValue ("TokenOnStartText");
         GetComponentInChildren<LocalizedText> ().localizedKey = "TokenOnStartText";
         TokenTreeInfo[] preassembledTrees;
-        if(GameController.GameEdition == BoxesGameEdition.BoxIsland)
+        if(GameController.GameEdition == GameEdition.Normal)
         {
             preassembledTrees = PreassembledTokenTreesBoxIsland;
         }
@@ -197,8 +197,8 @@ public class OnStartToken : SimpleToken
             case ActionType.MoveEast:
                 ConstructSimpleToken(node as ISimpleActionNode<BoxesGameBoard, ABoxesAction>, placement);
                 break;
-            case ActionType.IfId:
-            case ActionType.Repeat:
+            case ActionType.If:
+            case ActionType.RepeatUntil:
                 ConstructTwoBranchToken(node as ITwoBranchNode<BoxesGameBoard, ABoxesAction>, placement);
                 break;
         }

@@ -15,7 +15,7 @@ public class ParentsWindow : MainMenuWindow
         {
             // Each edition has its own store package id, so the listing opened matches the
             // installed game.
-            return GameController.GameEdition == Edition.Boxes ? "com.example.boxes" : "com.example.boxeshourofcode2015";
+            return GameController.GameEdition == GameEdition.Normal ? "com.example.boxes" : "com.example.boxeshourofcode2015";
         }
     }
 
@@ -23,7 +23,7 @@ public class ParentsWindow : MainMenuWindow
     {
         get
         {
-            return GameController.GameEdition == Edition.Boxes ? "YOUR_IOS_APP_ID" : "YOUR_IOS_HOUROFCODE_APP_ID";
+            return GameController.GameEdition == GameEdition.Normal ? "YOUR_IOS_APP_ID" : "YOUR_IOS_HOUROFCODE_APP_ID";
         }
     }
 

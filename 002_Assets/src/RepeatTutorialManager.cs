@@ -29,7 +29,7 @@ public class RepeatTutorialManager : ForcedTutorialManager
         TwoBranchTokenDragger.gameObject.SetActive(true);
         StartCoroutine(Utils.Wait(.5f, () =>
         {
-          TwoBranchTokenDragger.TokenType = ActionType.Repeat;
+          TwoBranchTokenDragger.TokenType = ActionType.RepeatUntil;
           TwoBranchTokenDragger.PlayTutorial(UpdateState);
         }));
         break;
@@ -50,7 +50,7 @@ public class RepeatTutorialManager : ForcedTutorialManager
         SimpleTokenDragger.gameObject.SetActive(true);
         StartCoroutine(Utils.Wait(DRAG_IN_FORWARD_WAIT_TIME, () =>
         {
-          SimpleTokenDragger.TokenType = ActionType.Forward;
+          SimpleTokenDragger.TokenType = ActionType.MoveWest;
           SimpleTokenDragger.IsDraggingIntoBlock = true;
           SimpleTokenDragger.DoneDraggingIntoBlockCallBack = () =>
             {
@@ -109,7 +109,7 @@ public class RepeatTutorialManager : ForcedTutorialManager
     // under the start token react, and only empty always-open placements accept tokens.
     UIController.AllowCanvasClicks = false;
     UIController.ColorPicker.AllowDismissal = false;
-    UIController.OnStartToken.AllowInteractionRecursive((token) => { return token.TokenType == ActionType.Hand; });
+    UIController.OnStartToken.AllowInteractionRecursive((token) => { return token.TokenType == ActionType.OnStart; });
 
     foreach (var placements in TokenPoolManager.AllPlacements)
     {
@@ -122,13 +122,13 @@ public class RepeatTutorialManager : ForcedTutorialManager
       case ForceTutorialState.DragInTwoBranchToken:
         foreach (ATokenSpawner spawner in UIController.ToolBox.TokenSpawners)
         {
-          spawner.Button.interactable = spawner.TokenType == ActionType.Repeat;
+          spawner.Button.interactable = spawner.TokenType == ActionType.RepeatUntil;
         }
         break;
       case ForceTutorialState.DragInSimpleToken:
         foreach (ATokenSpawner spawner in UIController.ToolBox.TokenSpawners)
         {
-          spawner.Button.interactable = spawner.TokenType == ActionType.Forward;
+          spawner.Button.interactable = spawner.TokenType == ActionType.MoveWest;
         }
         break;
       case ForceTutorialState.PressPlay:

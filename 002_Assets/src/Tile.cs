@@ -72,7 +72,7 @@ public class Tile : MonoBehaviour, IPrefabInitializer<TileType> {
             return;
         }
         var boardObject = PlaceBoardObject(BoardFactory.PlayerTrail);
-        boardObject.tag = BoardObjectType.HeroTrail.ToString();
+        boardObject.tag = BoardObjectType.PlayerTrail.ToString();
     }
 
     public UnityBoardObject<TBoardObject> PlaceBoardObject<TBoardObject>(TBoardObject boardObject)
@@ -88,7 +88,7 @@ public class Tile : MonoBehaviour, IPrefabInitializer<TileType> {
     public UnityBoardObject OccupingBoardObject() {
         // Trails and the victory marker share a tile with its occupant, so they are skipped when
         // finding what stands on it.
-        return GetComponentsInChildren<UnityBoardObject>().FirstOrDefault(i => i.Type != BoardObjectType.HeroTrail && i.Type != BoardObjectType.Victory);
+        return GetComponentsInChildren<UnityBoardObject>().FirstOrDefault(i => i.Type != BoardObjectType.PlayerTrail && i.Type != BoardObjectType.Victory);
     }
 
     public void RemoveTile()

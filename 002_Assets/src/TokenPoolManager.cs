@@ -28,7 +28,7 @@ public class TokenPoolManager : MonoBehaviour
         {ActionType.MoveNorth, 2},
         {ActionType.MoveWest, 2},
         {ActionType.MoveSouth, 2},
-        {ActionType.IfId, 2}
+        {ActionType.If, 2}
     };
 
     void Awake ()
@@ -97,8 +97,8 @@ public class TokenPoolManager : MonoBehaviour
             case ActionType.MoveSouth:
             case ActionType.MoveWest:
                 return s_instance.SimpleTokenPrefab;
-            case ActionType.IfId:
-            case ActionType.Repeat:
+            case ActionType.If:
+            case ActionType.RepeatUntil:
                 return s_instance.TwoBranchTokenPrefab;
             case ActionType.OnStart:
                 return s_instance.OnStartTokenPrefab;

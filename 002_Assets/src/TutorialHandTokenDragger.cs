@@ -105,7 +105,7 @@ public class TutorialHandTokenDragger : ATutorialHand
         // tutorial's own token and Hand tokens. This also closes the colour picker.
         bool validToBeHidden = (token.IsTutorialSpawnedToken == false &&
                                 token.BeingDragged == false &&
-                                token.TokenType != ActionType.Hand &&
+                                token.TokenType != ActionType.OnStart &&
                                 token.Parent == null);
 
         if (validToBeHidden)

@@ -50,7 +50,7 @@ public class TutorialManager : MonoBehaviour
       // spawner buttons as they were.
       foreach (ATokenSpawner tokenSpawner in UIController.ToolBox.TokenSpawners)
       {
-        tokenSpawner.Button.interactable = (tokenSpawner.TokenType == ActionType.Forward);
+        tokenSpawner.Button.interactable = (tokenSpawner.TokenType == ActionType.MoveWest);
       }
     }
 

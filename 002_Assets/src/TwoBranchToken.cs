@@ -90,7 +90,7 @@ public class TwoBranchToken : AToken, IConditionalToken
   /// </summary>
   protected override void DeactivateAndReset()
   {
-    ConditionType = ConditionType.Yellow;
+    ConditionType = ConditionType.OnYellowTile;
     ParameterPicker.Reset();
     _branchScaler.Reset();
     base.DeactivateAndReset();
@@ -218,7 +218,7 @@ public class TwoBranchToken : AToken, IConditionalToken
 
     // Only prompt for a colour when the token is still live after the drop and still has the
     // default Yellow condition.
-    if (gameObject.activeSelf && ConditionType == ConditionType.Yellow)
+    if (gameObject.activeSelf && ConditionType == ConditionType.OnYellowTile)
     {
       ShowGlow();
       UIController.ShowColorPickerFor(this);

@@ -305,7 +305,7 @@ public class UIController : MonoBehaviour
         // just move it back onto the canvas.
         if (OnStartToken == null)
         {
-            OnStartToken = TokenPoolManager.GetToken<OnStartToken>(ActionType.TokenOnStart);
+            OnStartToken = TokenPoolManager.GetToken<OnStartToken>(ActionType.OnStart);
             OnStartToken.gameObject.SetActive(true);
         }
         var onStartPositionTransform = CodeCanvas.Find("OnStartPosition");

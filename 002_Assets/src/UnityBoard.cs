@@ -31,7 +31,7 @@ public static class UnityBoard {
         board = new GameObject {tag = "Board", name = "Board"};
         for (var y = 0; y < height; y++) {
             for (var x = 0; x < width; x++) {
-                CreateTile<Tile>(board, y, x, TileType.Simple);
+                CreateTile<Tile>(board, y, x, TileType.WhiteTile);
             }
         }
         // The left and right edge columns run from -1 to height so they also fill the four
@@ -39,20 +39,20 @@ public static class UnityBoard {
         // them.
         for (var y = -1; y < height + 1; y++)
         {
-            var tile = CreateTile<EdgeTile>(board, y, -1, TileType.Edge);
+            var tile = CreateTile<EdgeTile>(board, y, -1, TileType.EdgeTile);
             tile.SetupEdgeTile();
         }
         for (var y = -1; y < height + 1; y++) {
-            var tile = CreateTile<EdgeTile>(board, y, width, TileType.Edge);
+            var tile = CreateTile<EdgeTile>(board, y, width, TileType.EdgeTile);
             tile.SetupEdgeTile();
         }
         for (var x = 0; x < width; x++)
         {
-            var tile = CreateTile<EdgeTile>(board, -1, x, TileType.Edge);
+            var tile = CreateTile<EdgeTile>(board, -1, x, TileType.EdgeTile);
             tile.SetupEdgeTile();
         }
         for (var x = 0; x < width; x++) {
-            var tile = CreateTile<EdgeTile>(board, height, x, TileType.Edge);
+            var tile = CreateTile<EdgeTile>(board, height, x, TileType.EdgeTile);
             tile.SetupEdgeTile();
         }
         return board;
@@ -206,7 +206,7 @@ public static class UnityBoard {
     {
         // The hero is never destroyed here; its removal is handled by the scale-down path in
         // ResetBoard.
-        if(boardObject.Type != BoardObjectType.Hero)
+        if(boardObject.Type != BoardObjectType.PlayerCharacter)
             Object.Destroy(boardObject.gameObject);
     }
 

@@ -271,7 +271,7 @@ public class UnityHero : AMovableObject<BoxesHero>
 
     public override BoardObjectType Type
     {
-        get { return BoardObjectType.Player; }
+        get { return BoardObjectType.PlayerCharacter; }
     }
 
     public override bool IsMovable

@@ -78,7 +78,7 @@ public class WorldMapController : MonoBehaviour
         _levelButtons = FindObjectsOfType<LevelButton>().OrderBy(element => element.LevelNumber).ToArray();
         InitWorldMap();
 
-        if (GameController.GameEdition == GameController.GAME_EDITION.EDITION_ELDEREL &&
+        if (GameController.GameEdition == GameEdition.Normal &&
             PlayerStoredData.IsFirstLookAtWorldMap())
         {
             // Scrolling and the play button are off so the intro scroll from the green box down to
