@@ -2,14 +2,6 @@ using Radiant.Boxes;
 using Radiant.Core;
 using UnityEngine;
 
-public enum EnvironmentType
-{
-    Oasis,
-    Forest,
-    Volcano,
-
-}
-
 /// <summary>
 /// Scene singleton holding the current environment's death sounds and pooled death particles.
 /// </summary>

@@ -1,5 +1,4 @@
 using Assets.Code.Token;
-using ColorPicker;
 using Radiant.Boxes;
 using Radiant.Boxes.Action;
 using Radiant.Core.ActionTree;

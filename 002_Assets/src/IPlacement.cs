@@ -12,7 +12,7 @@ public interface IPlacement
     /// <summary>
     /// snapOpen defaults to false, so callers that omit it get the non-snapping open.
     /// </summary>
-    void OpenPlacement(AToken movingToken, bool snapOpen = false);
+    void OpenPlacement(AToken movingToken, bool useRealRect = false);
     /// <summary>
     /// Unlike OpenPlacement, snapClose has no default, so every caller must choose.
     /// </summary>

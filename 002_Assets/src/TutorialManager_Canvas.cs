@@ -6,22 +6,6 @@ using UnityEngine.UI;
 using Radiant.Boxes.Ingame;
 using Radiant.Boxes.Action;
 
-public enum TutorialType
-{
-  TokenDragger,
-  PointingAtToken,
-  HeroOverlay,
-  PointingAtPlayButton
-}
-
-[Serializable]
-public class TutorialInfo
-{
-  public ActionType  TokenType;
-  public int         OnLevel;
-  public int         PriorityOrder;
-  public ATutorial   Tutorial;
-}
 
 /// <summary>
 /// Runs the tutorials whose OnLevel matches the level, one at a time in PriorityOrder. The bool in

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Assets.Code.Token;
-using ColorPicker;
 using Radiant.Boxes;
 using Radiant.Boxes.Action;
 using Radiant.Boxes.Condition;

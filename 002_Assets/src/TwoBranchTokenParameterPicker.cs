@@ -1,5 +1,4 @@
 using Assets.Code.Token;
-using ColorPicker;
 using Radiant.Boxes.Condition;
 using System.Linq;
 using UnityEngine;

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace ELDEREL
+{
+    public class GenericDestroyable : MonoBehaviour
+    {
+    }
+}
