@@ -168,7 +168,7 @@ namespace Radiant.Boxes
         public static readonly BoxesActionTree<TToken> Emtpy = new BoxesActionTree<TToken>(null, null);
 
         public BoxesActionTree(IActionTreeNode<BoxesGameBoard, ABoxesAction> root,
-                               Dictionary<ABoxesAction, TToken> actionToTokenMap)
+                               Dictionary<ABoxesAction, TToken> actionToTokenMap = null)
             : base(root)
         {
             // Null becomes an empty map, so ActionToTokenMap is never null after construction.
