@@ -52,6 +52,11 @@ namespace UnityEngine
         /// <summary>Runs the routine at once up to its first yield; the frame loop resumes it.</summary>
         public Coroutine StartCoroutine(IEnumerator routine)
         {
+            if (!gameObject.activeInHierarchy)
+            {
+                Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
+                return null;
+            }
             var co = new Coroutine { Owner = this };
             co.Stack.Push(routine);
             Engine.Coroutines.Add(co);

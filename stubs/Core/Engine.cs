@@ -245,13 +245,20 @@ namespace UnityEngine
             }
         }
 
+        // Repeats so that objects created by a Start also start before the first Update.
         private static void RunStarts()
         {
-            foreach (var mb in Behaviours.ToArray())
+            var any = true;
+            while (any)
             {
-                if (!mb._onEnabled || mb._started || mb._destroyed) continue;
-                mb._started = true;
-                Call(mb, "Start");
+                any = false;
+                foreach (var mb in Behaviours.ToArray())
+                {
+                    if (!mb._onEnabled || mb._started || mb._destroyed) continue;
+                    mb._started = true;
+                    any = true;
+                    Call(mb, "Start");
+                }
             }
         }
 
@@ -546,7 +553,9 @@ namespace UnityEngine
                 var engineType = t.Assembly == typeof(Engine).Assembly;
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
+#pragma warning disable SYSLIB0050
                     if (f.IsNotSerialized) continue;
+#pragma warning restore SYSLIB0050
                     if (!engineType && !(f.IsPublic && !f.IsInitOnly) && !f.IsDefined(typeof(SerializeField), true)) continue;
                     object value;
                     if (TryCopy(f.FieldType, f.GetValue(from), map, depth, out value)) f.SetValue(to, value);

@@ -183,7 +183,7 @@ namespace UnityEngine
         {
             angle %= 360;
             if (angle < 0) angle += 360;
-            return angle > 359.9999f ? 0 : angle;
+            return angle > 359.9999f ? 0 : angle + 0f;
         }
 
         public static Quaternion operator *(Quaternion a, Quaternion b)

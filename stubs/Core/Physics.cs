@@ -120,11 +120,14 @@ namespace UnityEngine
             return near <= far && near >= 0;
         }
 
+        // Boxes closer than the engine's default contact offset (0.01) count as touching.
+        private const float ContactOffset = 0.01f;
+
         private static bool Overlap(Bounds a, Bounds b)
         {
-            return a.min.x < b.max.x && a.max.x > b.min.x
-                && a.min.y < b.max.y && a.max.y > b.min.y
-                && a.min.z < b.max.z && a.max.z > b.min.z;
+            return a.min.x < b.max.x + ContactOffset && a.max.x > b.min.x - ContactOffset
+                && a.min.y < b.max.y + ContactOffset && a.max.y > b.min.y - ContactOffset
+                && a.min.z < b.max.z + ContactOffset && a.max.z > b.min.z - ContactOffset;
         }
 
         /// <summary>

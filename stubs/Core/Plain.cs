@@ -17,8 +17,29 @@ namespace UnityEngine
     {
     }
 
+    public class Shader : Object
+    {
+        public static Shader Find(string name)
+        {
+            return new Shader { name = name };
+        }
+    }
+
     public class Material : Object
     {
+        public Material(Shader shader)
+        {
+            this.shader = shader;
+        }
+
+        public Material(Material source)
+        {
+            shader = source.shader;
+            mainTexture = source.mainTexture;
+            color = source.color;
+        }
+
+        public Shader shader { get; set; }
         public Texture mainTexture { get; set; }
         public Color color { get; set; } = Color.white;
     }
