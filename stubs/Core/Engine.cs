@@ -21,7 +21,7 @@ namespace UnityEngine
         internal static readonly Dictionary<string, Object> Resources = new Dictionary<string, Object>();
         private static readonly Dictionary<string, Action> _scenes = new Dictionary<string, Action>();
         private static readonly List<KeyValuePair<Object, double>> _pendingDestroy = new List<KeyValuePair<Object, double>>();
-        private static readonly Dictionary<string, MethodInfo> _methods = new Dictionary<string, MethodInfo>();
+        private static readonly Dictionary<(Type, string, int), MethodInfo> _methods = new Dictionary<(Type, string, int), MethodInfo>();
         private static int _deferDepth;
         private static int _prefabDepth;
         private static bool _inEndOfFrame;
@@ -395,7 +395,7 @@ namespace UnityEngine
 
         private static MethodInfo FindMethod(Type type, string name, int parameterCount)
         {
-            var key = type.FullName + ":" + name + ":" + parameterCount;
+            var key = (type, name, parameterCount);
             MethodInfo found;
             if (_methods.TryGetValue(key, out found)) return found;
             for (var t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
