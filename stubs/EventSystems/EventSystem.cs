@@ -213,8 +213,8 @@ namespace UnityEngine.EventSystems
             if (canvas != null)
             {
                 var graphic = go.GetComponent<Graphic>();
-                if (graphic != null && graphic.enabled && graphic.raycastTarget && Contains(graphic.rectTransform, screen)
-                    && !FilteredOut(t, screen))
+                if (graphic != null && graphic.enabled && graphic.raycastTarget && Contains(graphic.rectTransform, screen, canvas)
+                    && !FilteredOut(t, screen, canvas))
                 {
                     int key = SortKey(canvas);
                     if (key >= bestKey)
@@ -239,12 +239,12 @@ namespace UnityEngine.EventSystems
         /// A CanvasGroup that blocks no raycasts, or an enabled Mask whose rect does not hold the point, on the object
         /// or a parent filters the hit out.
         /// </summary>
-        private static bool FilteredOut(Transform t, Vector2 screen)
+        private static bool FilteredOut(Transform t, Vector2 screen, Canvas canvas)
         {
             for (; t != null; t = t.parent)
             {
                 var mask = t.GetComponent<Mask>();
-                if (mask != null && mask.enabled && !Contains(mask.rectTransform, screen))
+                if (mask != null && mask.enabled && !Contains(mask.rectTransform, screen, canvas))
                 {
                     return true;
                 }
@@ -257,7 +257,8 @@ namespace UnityEngine.EventSystems
             return false;
         }
 
-        private static bool Contains(RectTransform rect, Vector2 screen)
+        /// <summary>Whether the rect holds the screen point; a world space canvas's corners are projected by the main camera.</summary>
+        private static bool Contains(RectTransform rect, Vector2 screen, Canvas canvas)
         {
             if (rect == null)
             {
@@ -265,6 +266,17 @@ namespace UnityEngine.EventSystems
             }
             var corners = new Vector3[4];
             rect.GetWorldCorners(corners);
+            if (canvas.renderMode == RenderMode.WorldSpace)
+            {
+                if (Camera.main == null)
+                {
+                    return false;
+                }
+                for (int i = 0; i < 4; i++)
+                {
+                    corners[i] = Camera.main.WorldToScreenPoint(corners[i]);
+                }
+            }
             float minX = corners[0].x, maxX = corners[0].x, minY = corners[0].y, maxY = corners[0].y;
             foreach (var c in corners)
             {
