@@ -97,21 +97,11 @@ namespace UnityEngine.EventSystems
         {
             used = true;
         }
-
-        public void Reset()
-        {
-            used = false;
-        }
     }
 
     public struct RaycastResult
     {
         public GameObject gameObject;
-
-        public bool isValid
-        {
-            get { return gameObject != null; }
-        }
     }
 
     public class PointerEventData : BaseEventData
@@ -132,15 +122,12 @@ namespace UnityEngine.EventSystems
         public Vector2 pressPosition { get; set; }
         public GameObject pointerEnter { get; set; }
         public GameObject pointerPress { get; set; }
-        public GameObject rawPointerPress { get; set; }
         public GameObject pointerDrag { get; set; }
         public RaycastResult pointerCurrentRaycast { get; set; }
-        public RaycastResult pointerPressRaycast { get; set; }
         public List<GameObject> hovered = new List<GameObject>();
         public bool eligibleForClick { get; set; }
         public bool dragging { get; set; }
         public int clickCount { get; set; }
-        public float clickTime { get; set; }
         public InputButton button { get; set; }
     }
 }

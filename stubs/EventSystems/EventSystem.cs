@@ -36,7 +36,6 @@ namespace UnityEngine.EventSystems
             _pointer.eligibleForClick = true;
             var over = Raycast(_pointer);
             HandleEnterExit(_pointer, over);
-            _pointer.pointerPressRaycast = _pointer.pointerCurrentRaycast;
 
             var pressed = ExecuteEvents.ExecuteHierarchy(over, _pointer, ExecuteEvents.pointerDownHandler);
             if (pressed == null)
@@ -44,9 +43,7 @@ namespace UnityEngine.EventSystems
                 pressed = ExecuteEvents.GetEventHandler<IPointerClickHandler>(over);
             }
             _pointer.pointerPress = pressed;
-            _pointer.rawPointerPress = over;
             _pointer.clickCount = 1;
-            _pointer.clickTime = Time.time;
             _pointer.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(over);
             if (_pointer.pointerDrag != null)
             {
@@ -83,7 +80,6 @@ namespace UnityEngine.EventSystems
             {
                 ExecuteEvents.Execute(_pointer.pointerPress, _pointer, ExecuteEvents.pointerUpHandler);
                 _pointer.pointerPress = null;
-                _pointer.rawPointerPress = null;
             }
             ExecuteEvents.Execute(_pointer.pointerDrag, _pointer, ExecuteEvents.dragHandler);
         }
@@ -117,7 +113,6 @@ namespace UnityEngine.EventSystems
             }
             pointer.eligibleForClick = false;
             pointer.pointerPress = null;
-            pointer.rawPointerPress = null;
 
             if (pointer.pointerDrag != null && pointer.dragging)
             {

@@ -18,7 +18,6 @@ namespace UnityEngine.UI
 
     public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
     {
-        public float spacing { get; set; }
     }
 
     public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
