@@ -24,7 +24,15 @@ namespace UnityEngine.EventSystems
             var handlers = Handlers<T>(target);
             foreach (var handler in handlers)
             {
-                functor(handler, eventData);
+                // As in the engine, a handler's exception is logged and the others still run.
+                try
+                {
+                    functor(handler, eventData);
+                }
+                catch (System.Exception e)
+                {
+                    Debug.LogException(e);
+                }
             }
             return handlers.Count > 0;
         }
