@@ -485,7 +485,7 @@ namespace UnityEngine
                 copy.name = original.name + "(Clone)";
                 return copy;
             }
-            var map = new Dictionary<Object, Object>();
+            var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             GameObject root;
             _deferDepth++;
             try
