@@ -53,7 +53,8 @@ static class SceneMenus
     private static GameObject SceneManagerPrefab()
     {
         var root = Build.Ui("SceneManager", null, Width / 2, Height / 2, Width, Height);
-        root.Add<Canvas>();
+        // Over every scene's canvas, so the blocker takes the taps while a scene loads.
+        root.Add<Canvas>().sortingOrder = 100;
         root.Add<Image>().color = new Color(0, 0, 0, 0);
         root.Add<SceneManager>();
 
@@ -144,6 +145,7 @@ static class SceneMenus
         Clickable("CloseButton", language.Window, Width / 2, 200, 200, 60, "CloseText", language.CloseWindow);
 
         var languageButton = Picture("LanguageButton", layout, 0, 0, 80, 80).gameObject;
+        languageButton.Add<Button>();
         languageButton.Add<ToggleObjectOnAndOff>().ObjectToToggle = language.Window;
         SlideOut(settings, languageButton, 2);
 
@@ -212,7 +214,12 @@ static class SceneMenus
     {
         var go = Picture("Credits", canvas, Width / 2, Height / 2, Width, Height).gameObject;
         var roll = go.Add<CreditsRoll>();
-        // TODO: set CreditsRoll's fields once the class is written.
+        // The content starts just below the roll's rect; the roll moves it up until it has left at the top.
+        float contentHeight = 600;
+        var content = Build.Ui("Content", go, Width / 2, -contentHeight / 2, 600, contentHeight);
+        roll.Content = (RectTransform)content.transform;
+        Label("Title", content, Width / 2, -100, 600, 80, "CreditsTitleText");
+        Label("Text", content, Width / 2, -350, 600, 300, "CreditsText");
         go.SetActive(false);
         return roll;
     }
@@ -242,6 +249,7 @@ static class SceneMenus
         root.Add<AudioSource>().clip = Sound("ClickSound");
         var gear = Picture("SettingsButton", root, 960, 704, 100, 100).gameObject;
         var mask = Build.Ui("Mask", gear, 960, 450, 100, 420);
+        mask.Add<Mask>();
         var layout = Build.Ui("SettingsButtonLayout", mask, 960, 450, 100, 420);
 
         var menu = root.Add<SlidingButtonContainer>();
@@ -268,6 +276,8 @@ static class SceneMenus
     private static GameObject SoundToggle(string name, GameObject layout, SoundButtonType type)
     {
         var go = Picture(name, layout, 0, 0, 80, 80).gameObject;
+        // The Button takes the press, so the tap is a click on this object and not on the sliding container.
+        go.Add<Button>();
         var sound = go.Add<SoundButton>();
         sound.SoundButtonType = type;
         string art = type == SoundButtonType.musicVolume ? "Music" : "SoundEffects";
