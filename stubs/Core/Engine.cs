@@ -54,11 +54,15 @@ namespace UnityEngine
             _persistentDataPath = Path.Combine(RepoRoot, ".save");
         }
 
+        // The folder holding 002_Assets, above the program or else above the working directory.
         private static string FindRepoRoot()
         {
-            for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+            foreach (var start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
             {
-                if (Directory.Exists(Path.Combine(dir.FullName, "002_Assets"))) return dir.FullName;
+                for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
+                {
+                    if (Directory.Exists(Path.Combine(dir.FullName, "002_Assets"))) return dir.FullName;
+                }
             }
             return Directory.GetCurrentDirectory();
         }
