@@ -26,9 +26,10 @@ static class Prefabs
                 {
                     continue;
                 }
-                var tile = type == TileType.EdgeTile ? TilePrefab<EdgeTile>(type)
-                    : BoxesGameBoard.IsDeathTile(type) ? TilePrefab<DeathTrapTile>(type)
-                    : TilePrefab<Tile>(type);
+                // DeathTrapTile is internal to the game assembly, so it is named by type.
+                var tile = TilePrefab(type, type == TileType.EdgeTile ? typeof(EdgeTile)
+                    : BoxesGameBoard.IsDeathTile(type) ? typeof(Tile).Assembly.GetType("DeathTrapTile")
+                    : typeof(Tile));
                 PrefabRegistry.Register(type, tile);
                 _registered = tile;
             }
@@ -42,10 +43,10 @@ static class Prefabs
     }
 
     /// <summary>A tile: a flat trigger box at y 0 and one inactive look per environment (Setup shows one).</summary>
-    private static GameObject TilePrefab<TTile>(TileType type) where TTile : Tile
+    private static GameObject TilePrefab(TileType type, System.Type component)
     {
         var go = Build.Go(type.ToString());
-        var tile = go.Add<TTile>();
+        var tile = (Tile)go.AddComponent(component);
         var collider = go.Add<BoxCollider>();
         collider.isTrigger = true;
         collider.center = new Vector3(0, -0.1f, 0);
@@ -129,8 +130,8 @@ static class Prefabs
         var staticEffect = Build.Go("StaticEffect", eye);
         var sight = staticEffect.Add<BoxCollider>();
         sight.isTrigger = true;
-        sight.center = new Vector3(0, 0.4f, -0.6f);
-        sight.size = new Vector3(0.3f, 0.3f, 0.8f);
+        sight.center = new Vector3(0, 0.4f, -0.65f);
+        sight.size = new Vector3(0.3f, 0.3f, 0.7f);
         Build.Go("KillEffect", eye);
         return go;
     }
@@ -150,7 +151,7 @@ static class Prefabs
         var go = Build.Go(name);
         var collider = go.Add<BoxCollider>();
         collider.center = new Vector3(0, 0.4f, 0);
-        collider.size = new Vector3(0.6f, 0.8f, 0.6f);
+        collider.size = new Vector3(0.5f, 0.8f, 0.5f);
         go.Add<Rigidbody>().isKinematic = true;
         return go;
     }

@@ -169,7 +169,7 @@ public static class Host
         {
             case "click":
             {
-                var point = Engine.ScreenPoint(go);
+                var point = ScreenPoint(go);
                 EventSystem.PointerDown(point);
                 Step();
                 EventSystem.PointerUp(point);
@@ -177,7 +177,7 @@ public static class Host
             }
             case "hold":
             {
-                var point = Engine.ScreenPoint(go);
+                var point = ScreenPoint(go);
                 EventSystem.PointerDown(point);
                 Run(ParseFloat(argument));
                 EventSystem.PointerUp(point);
@@ -191,8 +191,8 @@ public static class Host
                     _output.WriteLine("not found: " + argument);
                     return;
                 }
-                var from = Engine.ScreenPoint(go);
-                var to = Engine.ScreenPoint(target);
+                var from = ScreenPoint(go);
+                var to = ScreenPoint(target);
                 EventSystem.PointerDown(from);
                 Step();
                 for (int i = 1; i <= DragSteps; i++)
@@ -226,7 +226,7 @@ public static class Host
                 break;
             }
             case "mouse":
-                Engine.MouseDown(Engine.ScreenPoint(go));
+                Engine.MouseDown(ScreenPoint(go));
                 Step();
                 break;
             case "print":
@@ -239,6 +239,37 @@ public static class Host
                 _output.WriteLine("unknown command: " + command);
                 break;
         }
+    }
+
+    /// <summary>
+    /// Where a player would tap the object: a UI object's centre; for a world object with a collider, the first
+    /// point of its collider's top face (centre first) where a ray from the main camera hits it and not something
+    /// standing on it; else the projection of its position.
+    /// </summary>
+    private static Vector2 ScreenPoint(GameObject go)
+    {
+        var collider = go.GetComponent<Collider>();
+        var camera = Camera.main;
+        if (go.transform is RectTransform || collider == null || camera == null)
+        {
+            return Engine.ScreenPoint(go);
+        }
+        var bounds = collider.bounds;
+        var offsets = new[] { 0f, -0.3f, 0.3f, -0.45f, 0.45f };
+        foreach (var dz in offsets)
+        {
+            foreach (var dx in offsets)
+            {
+                var world = new Vector3(bounds.center.x + dx * bounds.size.x, bounds.max.y, bounds.center.z + dz * bounds.size.z);
+                Vector2 screen = camera.WorldToScreenPoint(world);
+                RaycastHit hit;
+                if (Physics.Raycast(camera.ScreenPointToRay(screen), out hit) && hit.collider.gameObject == go)
+                {
+                    return screen;
+                }
+            }
+        }
+        return Engine.ScreenPoint(go);
     }
 
     /// <summary>One frame; a scene loaded during it is printed.</summary>
@@ -361,6 +392,16 @@ public static class Host
         }
         var position = go.transform.position;
         text.Append(string.Format(CultureInfo.InvariantCulture, " @({0:0.##}, {1:0.##}, {2:0.##})", position.x, position.y, position.z));
+        var scale = go.transform.localScale;
+        if (scale != Vector3.one && !(go.transform is RectTransform))
+        {
+            text.Append(string.Format(CultureInfo.InvariantCulture, " scale=({0:0.##}, {1:0.##}, {2:0.##})", scale.x, scale.y, scale.z));
+        }
+        var angles = go.transform.localEulerAngles;
+        if (angles != Vector3.zero)
+        {
+            text.Append(string.Format(CultureInfo.InvariantCulture, " rot=({0:0.#}, {1:0.#}, {2:0.#})", angles.x, angles.y, angles.z));
+        }
         return text.ToString();
     }
 
