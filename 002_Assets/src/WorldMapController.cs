@@ -169,7 +169,7 @@ public class WorldMapController : MonoBehaviour
                     SetSelectedLevel(_levelButtons[nextLevel]);
                     PlayerStoredData.SetHasSeenUnlockAnim(true);
 
-                    PlayerStoredData.SetLastPlayedLevel(nextLevel);
+                    PlayerStoredData.SetLastPlayedLevel(nextLevel + 1);
                 }));
             }
             else
