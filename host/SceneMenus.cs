@@ -298,7 +298,8 @@ static class SceneMenus
     {
         var canvas = Basics();
         int levelCount = LevelManager.LevelCount;
-        float contentHeight = LevelBottom + (levelCount - 1) * LevelStep + MapTop;
+        // Above the last level the main game keeps room for the green box; the map is never shorter than the screen.
+        float contentHeight = Mathf.Max(Height, LevelBottom + (levelCount - 1) * LevelStep + (hourOfCode ? LevelBottom : MapTop));
 
         var map = Picture("WorldMap", canvas, Width / 2, Height / 2, Width, Height).gameObject;
         var scroll = map.Add<ScrollRect>();
