@@ -422,26 +422,28 @@ static class SceneLevels
         Picture("Lid", bin, ToolboxX, 130, 100, 20).raycastTarget = false;
         Picture("Base", bin, ToolboxX, 70, 90, 100).raycastTarget = false;
 
-        var toolbox = Build.Ui("ToolBox", view, ToolboxX, 400, 120, 480, "ToolBoxManager");
+        // The spawners sit low, below most of the program, so a block dragged up from them reaches the slots below
+        // its target first, and those open without pushing the target away.
+        var toolbox = Build.Ui("ToolBox", view, ToolboxX, 185, 120, 350, "ToolBoxManager");
         toolbox.Add<ToolBoxManager>();
         var types = new[] { ActionType.MoveWest, ActionType.MoveNorth, ActionType.MoveSouth, ActionType.MoveEast, ActionType.If, ActionType.RepeatUntil };
         for (int i = 0; i < types.Length; i++)
         {
-            Spawner(toolbox, types[i], 600 - i * 75);
+            Spawner(toolbox, types[i], 330 - i * 58);
         }
     }
 
     /// <summary>A toolbox entry: its button, glow, label and the counter of blocks left.</summary>
     private static void Spawner(GameObject toolbox, ActionType type, float y)
     {
-        var go = Picture(type + "Spawner", toolbox, ToolboxX, y, 110, 64).gameObject;
+        var go = Picture(type + "Spawner", toolbox, ToolboxX, y, 110, 54).gameObject;
         go.Add<Button>();
         go.Add<AudioSource>().clip = Sound("SpawnerSound");
-        var glow = Picture("Background", go, ToolboxX, y, 120, 74);
+        var glow = Picture("Background", go, ToolboxX, y, 120, 64);
         glow.raycastTarget = false;
         glow.enabled = false;
         Label("Label", go, ToolboxX, y + 8, 100, 30, "Token" + type + "Text");
-        Label("CounterText", go, ToolboxX + 40, y - 20, 30, 24, null);
+        Label("CounterText", go, ToolboxX + 40, y - 16, 30, 20, null);
         go.Add<ATokenSpawner>().TokenType = type;
     }
 
@@ -624,12 +626,12 @@ static class SceneLevels
     /// <summary>The hand that carries a block from the toolbox to the code canvas; the block rides on its pointer.</summary>
     private static TutorialHandTokenDragger Dragger(string name, GameObject parent)
     {
-        var go = Build.Ui(name, parent, ToolboxX, 500, 120, 120);
+        var go = Build.Ui(name, parent, ToolboxX, 250, 120, 120);
         go.Add<CanvasGroup>();
-        var carrier = Build.Ui("TutorialTokenDragger", go, ToolboxX, 500, 120, 120);
+        var carrier = Build.Ui("TutorialTokenDragger", go, ToolboxX, 250, 120, 120);
         carrier.Add<Animator>();
-        Picture("Hand", carrier, ToolboxX, 500, 120, 120).raycastTarget = false;
-        Build.Ui("pointer", carrier, ToolboxX - 40, 540, 10, 10);
+        Picture("Hand", carrier, ToolboxX, 250, 120, 120).raycastTarget = false;
+        Build.Ui("pointer", carrier, ToolboxX - 40, 290, 10, 10);
         var hand = go.Add<TutorialHandTokenDragger>();
         hand.pressAnimation = new AnimationClip { name = "Press", length = 0.5f };
         go.SetActive(false);
