@@ -14,9 +14,7 @@ namespace UnityEngine
         public Transform transform { get { return _gameObject.transform; } }
         public string tag { get { return _gameObject.tag; } set { _gameObject.tag = value; } }
 
-        public bool CompareTag(string tag) { return _gameObject.tag == tag; }
         public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return _gameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return _gameObject.GetComponentInChildren<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive) { return _gameObject.GetComponentInChildren<T>(includeInactive); }
@@ -39,8 +37,6 @@ namespace UnityEngine
                 if (_gameObject != null) Engine.Sync(_gameObject);
             }
         }
-
-        public bool isActiveAndEnabled { get { return _enabled && _gameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -62,19 +58,6 @@ namespace UnityEngine
             Engine.Coroutines.Add(co);
             Engine.Advance(co);
             return co;
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null) routine.Done = true;
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var co in Engine.Coroutines)
-            {
-                if (co.Owner == this && co.Stack.Count > 0 && co.Stack.ToArray()[co.Stack.Count - 1] == routine) co.Done = true;
-            }
         }
 
         public void StopAllCoroutines()
@@ -117,7 +100,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress { get { return isDone ? 1f : 0f; } }
         public bool allowSceneActivation { get; set; } = true;
     }
 }

@@ -478,7 +478,7 @@ namespace UnityEngine
         }
 
         /// <summary>Copies the whole hierarchy; references inside it point to the copies.</summary>
-        internal static Object Clone(Object original, Transform parent, bool worldPositionStays)
+        internal static Object Clone(Object original)
         {
             if (ReferenceEquals(original, null)) throw new ArgumentException("The Object you want to instantiate is null.");
             var source = original is GameObject g ? g : (original as Component)?.gameObject;
@@ -500,7 +500,6 @@ namespace UnityEngine
                     if (pair.Key is Component c && !(c is Transform)) CopyFields(c, pair.Value, map, 0);
                 }
                 root.name = source.name + "(Clone)";
-                if (parent != null) root.transform.SetParent(parent, worldPositionStays);
             }
             finally
             {

@@ -57,11 +57,6 @@ namespace UnityEngine
             Engine.SyncTree(this);
         }
 
-        public bool CompareTag(string tag)
-        {
-            return this.tag == tag;
-        }
-
         public T AddComponent<T>() where T : Component
         {
             return (T)AddComponent(typeof(T));
@@ -89,15 +84,6 @@ namespace UnityEngine
                 if (!c._destroyed && c is T t) return t;
             }
             return default(T);
-        }
-
-        public Component GetComponent(Type type)
-        {
-            foreach (var c in _components)
-            {
-                if (!c._destroyed && type.IsInstanceOfType(c)) return c;
-            }
-            return null;
         }
 
         public T[] GetComponents<T>()
@@ -174,13 +160,7 @@ namespace UnityEngine
 
         public static GameObject FindGameObjectWithTag(string tag)
         {
-            var all = FindGameObjectsWithTag(tag);
-            return all.Length > 0 ? all[0] : null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return Engine.Objects.FindAll(go => !go._destroyed && go.tag == tag && go.activeInHierarchy).ToArray();
+            return Engine.Objects.Find(go => !go._destroyed && go.tag == tag && go.activeInHierarchy);
         }
     }
 }

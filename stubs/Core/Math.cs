@@ -16,8 +16,6 @@ namespace UnityEngine
             this.y = y;
         }
 
-        public static Vector2 zero { get { return new Vector2(0, 0); } }
-        public static Vector2 one { get { return new Vector2(1, 1); } }
         public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
 
         public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
@@ -36,8 +34,6 @@ namespace UnityEngine
             t = Mathf.Clamp01(t);
             return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
         }
-
-        public static float Distance(Vector2 a, Vector2 b) { return (a - b).magnitude; }
 
         public override bool Equals(object other) { return other is Vector2 v && x == v.x && y == v.y; }
         public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2); }
@@ -71,11 +67,8 @@ namespace UnityEngine
         public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
         public static Vector3 one { get { return new Vector3(1, 1, 1); } }
         public static Vector3 up { get { return new Vector3(0, 1, 0); } }
-        public static Vector3 down { get { return new Vector3(0, -1, 0); } }
         public static Vector3 right { get { return new Vector3(1, 0, 0); } }
-        public static Vector3 left { get { return new Vector3(-1, 0, 0); } }
         public static Vector3 forward { get { return new Vector3(0, 0, 1); } }
-        public static Vector3 back { get { return new Vector3(0, 0, -1); } }
 
         // No `normalized` property: Newtonsoft serializes Vector3 and would loop on a self-returning property.
         public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
@@ -89,13 +82,6 @@ namespace UnityEngine
         public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).magnitude < 1e-5f; }
         public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
 
-        public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
-        }
-
-        public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
         public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
 
         public static Vector3 Cross(Vector3 a, Vector3 b)
@@ -225,13 +211,8 @@ namespace UnityEngine
 
         public Color(float r, float g, float b) : this(r, g, b, 1) { }
 
-        public static Color white { get { return new Color(1, 1, 1); } }
-        public static Color black { get { return new Color(0, 0, 0); } }
         public static Color red { get { return new Color(1, 0, 0); } }
         public static Color green { get { return new Color(0, 1, 0); } }
-        public static Color blue { get { return new Color(0, 0, 1); } }
-        public static Color yellow { get { return new Color(1, 0.92f, 0.016f); } }
-        public static Color clear { get { return new Color(0, 0, 0, 0); } }
 
         public override string ToString()
         {
@@ -260,13 +241,6 @@ namespace UnityEngine
         public float yMax { get { return y + height; } }
         public Vector2 size { get { return new Vector2(width, height); } }
         public Vector2 center { get { return new Vector2(x + width / 2, y + height / 2); } }
-        public Vector2 min { get { return new Vector2(x, y); } }
-        public Vector2 max { get { return new Vector2(xMax, yMax); } }
-
-        public bool Contains(Vector2 point)
-        {
-            return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-        }
 
         public override string ToString()
         {
@@ -294,16 +268,6 @@ namespace UnityEngine
             return min.x <= other.max.x && max.x >= other.min.x
                 && min.y <= other.max.y && max.y >= other.min.y
                 && min.z <= other.max.z && max.z >= other.min.z;
-        }
-
-        public void Encapsulate(Vector3 point)
-        {
-            var lo = min;
-            var hi = max;
-            lo = new Vector3(Math.Min(lo.x, point.x), Math.Min(lo.y, point.y), Math.Min(lo.z, point.z));
-            hi = new Vector3(Math.Max(hi.x, point.x), Math.Max(hi.y, point.y), Math.Max(hi.z, point.z));
-            center = (lo + hi) * 0.5f;
-            extents = (hi - lo) * 0.5f;
         }
 
         public override string ToString()
@@ -347,19 +311,6 @@ namespace UnityEngine
 
         public float GetDistanceToPoint(Vector3 point) { return Vector3.Dot(normal, point) + distance; }
         public bool GetSide(Vector3 point) { return GetDistanceToPoint(point) > 0; }
-
-        public bool Raycast(Ray ray, out float enter)
-        {
-            var along = Vector3.Dot(ray.direction, normal);
-            var toPlane = -Vector3.Dot(ray.origin, normal) - distance;
-            if (Math.Abs(along) < 1e-6f)
-            {
-                enter = 0;
-                return false;
-            }
-            enter = toPlane / along;
-            return enter > 0;
-        }
     }
 
     public static class Mathf
@@ -367,8 +318,6 @@ namespace UnityEngine
         public const float PI = (float)Math.PI;
         public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
-        public const float Infinity = float.PositiveInfinity;
-        public const float Epsilon = float.Epsilon;
 
         public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
         public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
@@ -381,16 +330,7 @@ namespace UnityEngine
         public static int Abs(int i) { return Math.Abs(i); }
         public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
         public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
-        public static float Sin(float f) { return (float)Math.Sin(f); }
-        public static float Cos(float f) { return (float)Math.Cos(f); }
-        public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
-        public static float Sign(float f) { return f >= 0 ? 1 : -1; }
-        public static float Round(float f) { return (float)Math.Round(f); }
-        public static int RoundToInt(float f) { return (int)Math.Round(f); }
-        public static int FloorToInt(float f) { return (int)Math.Floor(f); }
-        public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
-        public static bool Approximately(float a, float b) { return Math.Abs(a - b) < 1e-6f * Math.Max(1, Math.Max(Math.Abs(a), Math.Abs(b))); }
     }
 
     public static class Random
@@ -400,6 +340,5 @@ namespace UnityEngine
 
         public static int Range(int min, int max) { return max <= min ? min : Generator.Next(min, max); }
         public static float Range(float min, float max) { return min + (float)Generator.NextDouble() * (max - min); }
-        public static float value { get { return (float)Generator.NextDouble(); } }
     }
 }

@@ -64,31 +64,12 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original)
         {
-            return Engine.Clone(original, null, false);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            var copy = Engine.Clone(original, null, false);
-            var t = Engine.TransformOf(copy);
-            t.position = position;
-            t.rotation = rotation;
-            return copy;
+            return Engine.Clone(original);
         }
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Engine.Clone(original, null, false);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Engine.Clone(original, parent, false);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Engine.Clone(original, parent, worldPositionStays);
+            return (T)Engine.Clone(original);
         }
 
         /// <summary>Destroyed at the end of the frame (after t seconds if given); OnDestroy then runs.</summary>
@@ -113,12 +94,6 @@ namespace UnityEngine
         public static T FindObjectOfType<T>() where T : Object
         {
             var all = FindObjectsOfType<T>();
-            return all.Length > 0 ? all[0] : null;
-        }
-
-        public static Object FindObjectOfType(Type type)
-        {
-            var all = FindObjectsOfType(type);
             return all.Length > 0 ? all[0] : null;
         }
 

@@ -8,11 +8,8 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point { get; set; }
-        public Vector3 normal { get; set; }
         public float distance { get; set; }
         public Collider collider { get; set; }
-        public Transform transform { get { return collider == null ? null : collider.transform; } }
-        public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
     }
 
     public class Collider : Component
@@ -52,8 +49,6 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public bool isKinematic { get; set; }
-        public bool useGravity { get; set; } = true;
-        public Vector3 velocity { get; set; }
     }
 
     public static class Physics
@@ -195,8 +190,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float fieldOfView { get; set; } = 60f;
-        public bool orthographic { get; set; }
-        public float orthographicSize { get; set; } = 5f;
         public float aspect { get; set; } = (float)Screen.width / Screen.height;
 
         /// <summary>The first enabled camera on an active object tagged MainCamera.</summary>
@@ -206,49 +199,28 @@ namespace UnityEngine
             {
                 foreach (var camera in Object.FindObjectsOfType<Camera>())
                 {
-                    if (camera.enabled && camera.CompareTag("MainCamera")) return camera;
+                    if (camera.enabled && camera.tag == "MainCamera") return camera;
                 }
                 return null;
             }
         }
 
-        private Vector3 ViewDirection(Vector3 screen)
-        {
-            var nx = screen.x / Screen.width * 2 - 1;
-            var ny = screen.y / Screen.height * 2 - 1;
-            var tan = (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2);
-            return new Vector3(nx * tan * aspect, ny * tan, 1);
-        }
+        private float Tan { get { return (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2); } }
 
+        /// <summary>From the camera's position through the screen point (perspective, vertical fieldOfView).</summary>
         public Ray ScreenPointToRay(Vector3 position)
         {
-            var rotation = transform.rotation;
-            if (orthographic)
-            {
-                var nx = position.x / Screen.width * 2 - 1;
-                var ny = position.y / Screen.height * 2 - 1;
-                var offset = new Vector3(nx * orthographicSize * aspect, ny * orthographicSize, 0);
-                return new Ray(transform.position + rotation * offset, rotation * Vector3.forward);
-            }
-            return new Ray(transform.position, rotation * ViewDirection(position));
+            var nx = position.x / Screen.width * 2 - 1;
+            var ny = position.y / Screen.height * 2 - 1;
+            return new Ray(transform.position, transform.rotation * new Vector3(nx * Tan * aspect, ny * Tan, 1));
         }
 
         /// <summary>Screen pixels of a world point; z is its depth in front of the camera.</summary>
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
             var local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-            float nx, ny;
-            if (orthographic)
-            {
-                nx = local.x / (orthographicSize * aspect);
-                ny = local.y / orthographicSize;
-            }
-            else
-            {
-                var tan = (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2);
-                nx = local.x / (local.z * tan * aspect);
-                ny = local.y / (local.z * tan);
-            }
+            var nx = local.x / (local.z * Tan * aspect);
+            var ny = local.y / (local.z * Tan);
             return new Vector3((nx + 1) / 2 * Screen.width, (ny + 1) / 2 * Screen.height, local.z);
         }
     }

@@ -9,10 +9,6 @@ namespace UnityEngine
     {
     }
 
-    public class Texture2D : Texture
-    {
-    }
-
     public class Sprite : Object
     {
     }
@@ -29,19 +25,9 @@ namespace UnityEngine
     {
         public Material(Shader shader)
         {
-            this.shader = shader;
         }
 
-        public Material(Material source)
-        {
-            shader = source.shader;
-            mainTexture = source.mainTexture;
-            color = source.color;
-        }
-
-        public Shader shader { get; set; }
         public Texture mainTexture { get; set; }
-        public Color color { get; set; } = Color.white;
     }
 
     public class Renderer : Component
@@ -71,13 +57,9 @@ namespace UnityEngine
     {
         public AudioClip clip { get; set; }
         public UnityEngine.Audio.AudioMixerGroup outputAudioMixerGroup { get; set; }
-        public float volume { get; set; } = 1f;
-        public bool loop { get; set; }
-        public bool mute { get; set; }
-        public bool isPlaying { get; private set; }
 
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
+        public void Play() { }
+        public void Stop() { }
         public void PlayOneShot(AudioClip clip) { }
     }
 
@@ -85,10 +67,8 @@ namespace UnityEngine
     {
         /// <summary>Settable here so the host can give prefabs their lengths.</summary>
         public float duration { get; set; } = 1f;
-        public bool isPlaying { get; private set; }
 
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
+        public void Play() { }
         public void Clear() { }
     }
 
@@ -109,11 +89,7 @@ namespace UnityEngine
         public void ResetTrigger(string name) { _parameters.Remove(name); }
         public void SetBool(string name, bool value) { _parameters[name] = value; }
         public void SetFloat(string name, float value) { _parameters[name] = value; }
-        public void SetInteger(string name, int value) { _parameters[name] = value; }
         public bool GetBool(string name) { object v; return _parameters.TryGetValue(name, out v) && v is bool b && b; }
-        public float GetFloat(string name) { object v; return _parameters.TryGetValue(name, out v) && v is float f ? f : 0f; }
-        public int GetInteger(string name) { object v; return _parameters.TryGetValue(name, out v) && v is int i ? i : 0; }
-        public void Play(string stateName) { }
     }
 
     public struct AnimatorStateInfo
@@ -151,11 +127,6 @@ namespace UnityEngine
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class SerializeField : Attribute
-    {
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HideInInspector : Attribute
     {
     }
 

@@ -15,15 +15,11 @@ namespace UnityEngine
         public static float time { get { return (float)Engine.Now; } }
         public static float deltaTime { get { return Engine.FrameTime; } }
         public static float timeSinceLevelLoad { get { return (float)(Engine.Now - Engine.LevelLoadTime); } }
-        public static int frameCount { get { return Engine.Frame; } }
     }
 
     public enum KeyCode
     {
         None = 0,
-        Return = 13,
-        Escape = 27,
-        Space = 32,
         A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
         UpArrow = 273,
         DownArrow = 274,
@@ -31,11 +27,7 @@ namespace UnityEngine
         LeftArrow = 276,
         PageUp = 280,
         PageDown = 281,
-        RightShift = 303,
-        LeftShift = 304,
-        RightControl = 305,
-        LeftControl = 306,
-        Mouse0 = 323
+        LeftControl = 306
     }
 
     /// <summary>Fed by Engine.HoldKeys and Engine.MouseDown, one frame at a time.</summary>
@@ -50,7 +42,6 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; private set; }
 
         public static bool GetKey(KeyCode key) { return _held.Contains(key); }
-        public static bool GetKeyDown(KeyCode key) { return _held.Contains(key) && !_heldBefore.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return !_held.Contains(key) && _heldBefore.Contains(key); }
         public static bool GetMouseButtonDown(int button) { return button == 0 && _mouseDown; }
 
@@ -86,7 +77,6 @@ namespace UnityEngine
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public enum RuntimePlatform
@@ -175,12 +165,6 @@ namespace UnityEngine
         public static void SetString(string key, string value) { Set(key, value); }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
 
-        public static void DeleteKey(string key)
-        {
-            Values.Remove(key);
-            Save();
-        }
-
         public static void DeleteAll()
         {
             Values.Clear();
@@ -262,7 +246,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Engine.Log(Convert.ToString(message, CultureInfo.InvariantCulture)); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { Engine.Log("Warning: " + message); }
         public static void LogError(object message) { Engine.Log("Error: " + message); }
         public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }

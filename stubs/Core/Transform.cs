@@ -72,15 +72,6 @@ namespace UnityEngine
             return b == 0 ? a : a / b;
         }
 
-        public bool IsChildOf(Transform parent)
-        {
-            for (var t = this; t != null; t = t._parent)
-            {
-                if (t == parent) return true;
-            }
-            return false;
-        }
-
         /// <summary>A '/'-separated path of child names; inactive children count.</summary>
         public Transform Find(string path)
         {
@@ -91,11 +82,6 @@ namespace UnityEngine
                 if (current == null) return null;
             }
             return current;
-        }
-
-        public int GetSiblingIndex()
-        {
-            return _parent == null ? 0 : _parent._children.IndexOf(this);
         }
 
         public void SetSiblingIndex(int index)
@@ -138,10 +124,6 @@ namespace UnityEngine
             get { return _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale); }
         }
 
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
-
         public Vector3 TransformPoint(Vector3 point)
         {
             var p = _localPosition + _localRotation * Vector3.Scale(_localScale, point);
@@ -153,11 +135,6 @@ namespace UnityEngine
             var p = _parent == null ? point : _parent.InverseTransformPoint(point);
             p = Quaternion.Inverse(_localRotation) * (p - _localPosition);
             return new Vector3(Div(p.x, _localScale.x), Div(p.y, _localScale.y), Div(p.z, _localScale.z));
-        }
-
-        public Vector3 TransformDirection(Vector3 direction)
-        {
-            return rotation * direction;
         }
 
         public void Translate(Vector3 translation)
@@ -190,12 +167,6 @@ namespace UnityEngine
     {
         public Vector2 sizeDelta { get; set; }
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
-
-        public Vector2 anchoredPosition
-        {
-            get { return localPosition; }
-            set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
-        }
 
         public Rect rect
         {
