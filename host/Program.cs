@@ -405,14 +405,18 @@ public static class Host
         return text.ToString();
     }
 
+    /// <summary>The saved player data, one key=value a line.</summary>
     private static void PrintPrefs()
     {
         PlayerPrefs.Save();
-        foreach (var file in Directory.GetFiles(Engine.PersistentDataPath, "PlayerPrefs*"))
+        var file = Path.Combine(Engine.PersistentDataPath, "PlayerPrefs.json");
+        using (var doc = System.Text.Json.JsonDocument.Parse(File.ReadAllText(file)))
         {
-            foreach (var line in File.ReadAllLines(file))
+            foreach (var property in doc.RootElement.EnumerateObject())
             {
-                _output.WriteLine(line);
+                var value = property.Value.ValueKind == System.Text.Json.JsonValueKind.String
+                    ? property.Value.GetString() : property.Value.GetRawText();
+                _output.WriteLine(property.Name + "=" + value);
             }
         }
     }
