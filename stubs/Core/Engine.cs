@@ -380,7 +380,7 @@ namespace UnityEngine
             if (parameters.Length == 1)
             {
                 var type = parameters[0].ParameterType;
-                if (arg != null && !type.IsInstanceOfType(arg) && arg is IConvertible) arg = Convert.ChangeType(arg, type);
+                if (arg != null && !type.IsInstanceOfType(arg) && arg is IConvertible && !type.IsEnum) arg = Convert.ChangeType(arg, type);
                 args = new[] { arg ?? (type.IsValueType ? Activator.CreateInstance(type) : null) };
             }
             else if (parameters.Length > 1)
@@ -394,6 +394,10 @@ namespace UnityEngine
             catch (TargetInvocationException e)
             {
                 Debug.LogException(e.InnerException);
+            }
+            catch (ArgumentException e)
+            {
+                Debug.LogException(e);
             }
         }
 
