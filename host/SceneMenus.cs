@@ -147,14 +147,14 @@ static class SceneMenus
         var languageButton = Picture("LanguageButton", layout, 0, 0, 80, 80).gameObject;
         languageButton.Add<Button>();
         languageButton.Add<ToggleObjectOnAndOff>().ObjectToToggle = language.Window;
-        SlideOut(settings, languageButton, 2);
+        SlideOut(languageButton, 2);
 
         var reset = Window<ResetProgressWindow>("ResetProgressWindow", canvas);
         var parents = Window<ParentsWindow>("ParentsWindow", canvas);
         var parentalLock = ParentalLock(canvas, parents);
 
         var parentsButton = Clickable("ParentsButton", layout, 0, 0, 80, 80, null, parentalLock.OpenWindow).gameObject;
-        SlideOut(settings, parentsButton, 3);
+        SlideOut(parentsButton, 3);
 
         parents.ResetProgressWindow = reset;
         Label("Title", parents.Window, Width / 2, 620, 500, 60, "ParentsTitleText");
@@ -256,19 +256,19 @@ static class SceneMenus
         menu.ImageAnimator = gear.Add<Animator>();
         menu.ButtonAnimator = layout.Add<Animator>();
 
-        SlideOut(menu, SoundToggle("SoundEffectsButton", layout, SoundButtonType.soundEffectsVolume), 0);
-        SlideOut(menu, SoundToggle("MusicButton", layout, SoundButtonType.musicVolume), 1);
+        SlideOut(SoundToggle("SoundEffectsButton", layout, SoundButtonType.soundEffectsVolume), 0);
+        SlideOut(SoundToggle("MusicButton", layout, SoundButtonType.musicVolume), 1);
         if (exit)
         {
             var button = Picture("ExitButton", layout, 0, 0, 80, 80).gameObject;
             button.Add<Button>();
-            SlideOut(menu, button, 2);
+            SlideOut(button, 2);
         }
         return menu;
     }
 
     /// <summary>Puts a button of the sliding layout in its slot, the first just below the gear.</summary>
-    private static void SlideOut(SlidingButtonContainer menu, GameObject button, int slot)
+    private static void SlideOut(GameObject button, int slot)
     {
         button.transform.position = new Vector3(960, 600 - slot * 95, 0);
     }
