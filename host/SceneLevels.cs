@@ -24,13 +24,18 @@ static class SceneLevels
     private const float CodeCanvasLeft = 670f;
     private const float CodeCanvasBottom = 20f;
     private const float CodeCanvasTop = 640f;
+    private const float ColorPickerY = 540f;
 
     // Tokens: a block is TokenWidth by TokenHeight around its pivot (its centre); the block attached below another
-    // sits one TokenHeight lower, at the pivot of the slot it hangs in.
+    // sits one TokenHeight lower, at the pivot of the slot it hangs in. A branch's blocks are indented towards the
+    // toolbox, so a block dragged from there nears the branch's slot before the slots of the blocks above it (which
+    // would open and push the branch away).
     private const float TokenWidth = 200f;
     private const float TokenHeight = 60f;
-    private const float BranchIndent = 40f;
+    private const float BranchIndent = -40f;
     private const float BranchEndHeight = 40f;
+    // The start block's centre: room on its left for two levels of branches.
+    private const float StartX = CodeCanvasLeft + 60f + TokenWidth / 2;
 
     private static SimpleToken _simpleToken;
     private static TwoBranchToken _twoBranchToken;
@@ -166,7 +171,7 @@ static class SceneLevels
         var inner = Build.Ui("Token", go, 0, -TokenHeight, TokenWidth, TokenHeight);
         var branches = Build.Ui("BranchContainer", inner, 0, -TokenHeight, TokenWidth, TokenHeight);
         Slot("InsideBranchPlacement", branches, BranchIndent, -TokenHeight, true, false);
-        var sideBar = Picture("SideBar", branches, -TokenWidth / 2 + BranchIndent / 2, -TokenHeight, BranchIndent, 80);
+        var sideBar = Picture("SideBar", branches, TokenWidth / 2 + BranchIndent / 2, -TokenHeight, -BranchIndent, 80);
         sideBar.raycastTarget = false;
         branches.Add<RepeatScaler>().container = sideBar.rectTransform;
         float endY = -TokenHeight * 1.5f - BranchEndHeight / 2;
@@ -277,8 +282,8 @@ static class SceneLevels
 
     /// <summary>
     /// The environment: its type, its death sounds and particles, and the water or lava around the board that a tap
-    /// splashes (the forest has none). The fluid lies below the tiles all around the board; its centre is in front
-    /// of the boards of up to four rows.
+    /// splashes (the forest has none). The fluid lies below the tiles, in front of the board (whose first row is
+    /// at z 1.5 or more for boards of up to eight rows).
     /// </summary>
     private static void Environment(EnvironmentType type)
     {
@@ -303,8 +308,8 @@ static class SceneLevels
             return;
         }
         var fluid = Build.Go(type == EnvironmentType.Oasis ? "Water" : "Lava", go);
-        fluid.transform.position = new Vector3(3.5f, -0.6f, 1.5f);
-        fluid.Add<BoxCollider>().size = new Vector3(40f, 0.2f, 60f);
+        fluid.transform.position = new Vector3(3.5f, -0.6f, 0.5f);
+        fluid.Add<BoxCollider>().size = new Vector3(16f, 0.2f, 4f);
         fluid.Add<InteractableFluid>();
     }
 
@@ -411,7 +416,7 @@ static class SceneLevels
         codeRect.position = new Vector3(CodeCanvasLeft, (CodeCanvasTop + CodeCanvasBottom) / 2, 0);
         Picture("CodeArea", codeCanvas, (CodeCanvasLeft + Width) / 2, (CodeCanvasTop + CodeCanvasBottom) / 2,
             Width - CodeCanvasLeft, CodeCanvasTop - CodeCanvasBottom).raycastTarget = false;
-        Build.Ui("OnStartPosition", codeCanvas, CodeCanvasLeft + 20 + TokenWidth / 2, CodeCanvasTop - 50, 10, 10);
+        Build.Ui("OnStartPosition", codeCanvas, StartX, CodeCanvasTop - 50, 10, 10);
 
         var trash = Picture("TrashBin", view, ToolboxX, 330, 140, 640);
         trash.gameObject.tag = "TrashBin";
@@ -480,10 +485,10 @@ static class SceneLevels
         sound.mutedSoundSprite = Art(art + "Muted");
     }
 
-    /// <summary>The colour picker over the bottom of the board view: a button per condition colour.</summary>
+    /// <summary>The colour picker over the top of the board view: a button per condition colour.</summary>
     private static void ColorPickerPanel(GameObject root)
     {
-        var panel = Picture("ColorPicker", root, BoardViewWidth / 2, 110, 440, 100);
+        var panel = Picture("ColorPicker", root, BoardViewWidth / 2, ColorPickerY, 440, 100);
         panel.gameObject.tag = "ColorPicker";
         panel.raycastTarget = false;
         panel.gameObject.Add<Animator>();
@@ -506,7 +511,7 @@ static class SceneLevels
 
     private static ColorButton ColorChoice(string name, GameObject panel, float x, ConditionType condition)
     {
-        var go = Picture(name, panel, x, 110, 80, 80).gameObject;
+        var go = Picture(name, panel, x, ColorPickerY, 80, 80).gameObject;
         go.Add<Button>();
         var button = go.Add<ColorButton>();
         button.conditionType = condition;
@@ -539,7 +544,7 @@ static class SceneLevels
         contentRect.position = new Vector3(x, 640, 0);
         scroll.content = contentRect;
         var codeArea = Build.Ui("CodeArea", content, x + 20, 330, w - 40, 620);
-        Build.Ui("OnStartPosition", codeArea, CodeCanvasLeft + 20 + TokenWidth / 2, CodeCanvasTop - 50, 10, 10);
+        Build.Ui("OnStartPosition", codeArea, StartX, CodeCanvasTop - 50, 10, 10);
         var pointer = Picture("Pointer", content, CodeCanvasLeft + 10, CodeCanvasTop - 50, 20, 20);
         pointer.raycastTarget = false;
         debug.TrueIndicator = Picture("TrueIndicator", container, x, 330, 40, 40);
