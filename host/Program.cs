@@ -102,14 +102,21 @@ public static class Host
     /// <summary>
     /// Puts the edition in force before the first scene loads. The version components' static constructors set the
     /// edition once per process, so they are run first and the edition is then set for this run; LevelManager reads
-    /// the edition into its folder path when first touched, so its static initialiser is run again.
+    /// the edition into its folder path and level lists when first touched, so they are read again. Game statics a
+    /// new process would start without are cleared too, so runs in one process start alike.
     /// </summary>
     private static void SetEdition(GameEdition edition)
     {
         System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(BoxIslandGameVersion).TypeHandle);
         System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(HourOfCodeGameVersion).TypeHandle);
         GameController.GameEdition = edition;
-        typeof(LevelManager).TypeInitializer.Invoke(null, null);
+        var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
+        var levelManager = typeof(LevelManager);
+        levelManager.GetField("_boardsFolderPath", flags).SetValue(null, LevelManager.GENERATED_BOARDS_RESOURCE_PATH + edition + "/");
+        levelManager.GetField("_levelEnvironments", flags).SetValue(null, null);
+        levelManager.GetMethod("LoadLevelInfoFromFile", flags).Invoke(null, null);
+        // Set by the editor's Start and never cleared; a new process starts with it off.
+        LevelEditorController.IsInLevelEditor = false;
     }
 
     private static void Execute(string line)
