@@ -161,9 +161,19 @@ public static class Host
         string argument = null;
         if (command == "hold" || command == "drag" || command == "type" || command == "slide")
         {
-            var split = rest.Split(new[] { ' ' }, 2);
-            path = split[0];
-            argument = split.Length > 1 ? split[1] : "";
+            // Names may hold spaces ("Main Camera"): the path ends at the first space after which the rest
+            // is a valid argument (for drag, a path that is found too).
+            int at = rest.IndexOf(' ');
+            while (at >= 0 && !(Find(rest.Substring(0, at)) != null && (command != "drag" || Find(rest.Substring(at + 1)) != null)))
+            {
+                at = rest.IndexOf(' ', at + 1);
+            }
+            if (at < 0)
+            {
+                at = rest.IndexOf(' ');
+            }
+            path = at < 0 ? rest : rest.Substring(0, at);
+            argument = at < 0 ? "" : rest.Substring(at + 1);
         }
         var go = Find(path);
         if (go == null)
