@@ -362,7 +362,9 @@ static class SceneLevels
     {
         var root = Build.Ui(name, canvas, Width / 2, Height / 2, Width, Height);
 
-        var touch = Picture("CanvasTouchInput", root, BoardViewWidth / 2, Height / 2, BoardViewWidth, Height);
+        // Behind the rest of the layout and as large as the screen: taps and drags that no other part takes reach the
+        // board.
+        var touch = Picture("CanvasTouchInput", root, Width / 2, Height / 2, Width, Height);
         touch.gameObject.tag = "CanvasTouchInput";
         touch.color = new Color(0, 0, 0, 0);
         touch.gameObject.Add<CanvasTouchInput>();
