@@ -10,7 +10,7 @@ public interface IPlacement
     RectTransform RectTransform { get; }
 
     /// <summary>
-    /// snapOpen defaults to false, so callers that omit it get the non-snapping open.
+    /// useRealRect (Placement's snapOpen) defaults to false, so callers that omit it get the non-snapping open.
     /// </summary>
     void OpenPlacement(AToken movingToken, bool useRealRect = false);
     /// <summary>

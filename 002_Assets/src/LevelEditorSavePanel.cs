@@ -199,6 +199,8 @@ public class LevelEditorSavePanel : MonoBehaviour
 
     public void SetLevel(LevelInfo selectedLevel)
     {
+        // A level can be loaded before this panel was ever opened, when Start and OnEnable have not run.
+        _levelEditor = FindObjectOfType<LevelEditorController>();
         // Rebuilding the toolbox first resets every action to the loaded level's selection before
         // the counts are shown.
         MakeToolboxList(selectedLevel.ToolBoxSetup);
