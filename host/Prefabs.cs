@@ -141,7 +141,7 @@ static class Prefabs
         var go = Build.Go("BalloonPatch");
         go.Add<BalloonPatch>();
         Inactive("Patch", go).Add<Animator>();
-        Inactive("Clock", go);
+        Inactive("Clock", go).Add<Animator>();
         return go;
     }
 
