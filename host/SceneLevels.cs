@@ -277,7 +277,9 @@ static class SceneLevels
         ThreeStarSlideIn(canvas, metric);
 
         Tutorials(canvas);
+        // The settings menu is drawn over the panel that closes it when tapped outside it.
         Picture("TransparencyPanel", canvas, Width / 2, Height / 2, Width, Height).gameObject.Add<EventTrigger>().gameObject.SetActive(false);
+        SettingsMenu(canvas);
     }
 
     /// <summary>
@@ -355,8 +357,8 @@ static class SceneLevels
 
     /// <summary>
     /// One form factor's layout, inactive until UIController keeps it: the board's touch area, the code view
-    /// (toolbox, trash bin, code canvas), the play and stop buttons with the token count, the settings menu, the
-    /// colour picker, the debug panel, the results and the code field.
+    /// (toolbox, trash bin, code canvas), the play and stop buttons with the token count, the colour picker, the
+    /// debug panel, the results and the code field.
     /// </summary>
     private static RectTransform FormFactorUi(string name, GameObject canvas, StarMetricController metric, bool phone)
     {
@@ -388,7 +390,6 @@ static class SceneLevels
         play.gameObject.tag = "PlayButton";
         play.gameObject.Add<Animator>();
 
-        SettingsMenu(root);
         ColorPickerPanel(root);
         DebugPanel(root);
         Results(root);
@@ -480,6 +481,8 @@ static class SceneLevels
     private static void SoundToggle(string name, GameObject layout, float y, SoundButtonType type)
     {
         var go = Picture(name, layout, 60, y, 80, 80).gameObject;
+        // As a button it takes the press itself, so the click is not lost to the menu's press handler above it.
+        go.Add<Button>();
         var sound = go.Add<SoundButton>();
         sound.SoundButtonType = type;
         string art = type == SoundButtonType.musicVolume ? "Music" : "SoundEffects";
