@@ -340,11 +340,12 @@ static class SceneLevels
         controller.Camera = camera.Add<Camera>();
     }
 
-    // The camera looks down on the board from behind its first row and to the right of it, so the board shows in
-    // the view left of the toolbox; in play it comes down closer behind the hero.
-    private static readonly Vector3 HighPosition = new Vector3(4f, 9f, -6f);
+    // The camera looks down on the board from behind its first row and a little to the right of its middle (as far
+    // as the controller's pan bounds let it rest), so the board shows left of the toolbox; in play it comes down
+    // closer behind the hero.
+    private static readonly Vector3 HighPosition = new Vector3(1f, 9f, -6f);
     private static readonly Vector3 HighAngles = new Vector3(50f, 0f, 0f);
-    private static readonly Vector3 LowPosition = new Vector3(2f, 5f, -4f);
+    private static readonly Vector3 LowPosition = new Vector3(0.5f, 5f, -4f);
     private static readonly Vector3 LowAngles = new Vector3(40f, 0f, 0f);
 
     private static Transform Point(string name, GameObject parent, Vector3 position, Vector3 angles)
