@@ -53,6 +53,15 @@ static class Prefabs
         collider.size = new Vector3(1, 0.2f, 1);
         tile.OasisTile = Inactive("OasisTile", go);
         tile.ForestTile = Inactive("ForestTile", go);
+        if (component == typeof(EdgeTile))
+        {
+            // A Forest side edge is a wall: its look's own trigger reaches EdgeTile through the rigidbody.
+            go.Add<Rigidbody>().isKinematic = true;
+            var wall = tile.ForestTile.Add<BoxCollider>();
+            wall.isTrigger = true;
+            wall.center = new Vector3(0, 0.5f, 0);
+            wall.size = new Vector3(1, 1, 1);
+        }
         tile.VolcanoTile = Inactive("VolcanoTile", go);
         return go;
     }
