@@ -9,15 +9,9 @@ using UnityEngine;
 /// </summary>
 static class Prefabs
 {
-    private static GameObject _registered;
-
-    /// <summary>Registers the board prefabs once per engine run (again after Engine.Reset destroyed them).</summary>
+    /// <summary>Registers the board prefabs; the host does it once a run, before the first scene loads.</summary>
     public static void RegisterBoardPrefabs()
     {
-        if (_registered != null)
-        {
-            return;
-        }
         using (Engine.PrefabScope())
         {
             foreach (TileType type in Utils.EnumValues<TileType>())
@@ -31,7 +25,6 @@ static class Prefabs
                     : BoxesGameBoard.IsDeathTile(type) ? typeof(Tile).Assembly.GetType("DeathTrapTile")
                     : typeof(Tile));
                 PrefabRegistry.Register(type, tile);
-                _registered = tile;
             }
             PrefabRegistry.Register(BoardObjectType.PlayerCharacter, Hero());
             PrefabRegistry.Register(BoardObjectType.PlayerTrail, Trail());

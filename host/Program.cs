@@ -115,8 +115,9 @@ public static class Host
         levelManager.GetField("_boardsFolderPath", flags).SetValue(null, LevelManager.GENERATED_BOARDS_RESOURCE_PATH + edition + "/");
         levelManager.GetField("_levelEnvironments", flags).SetValue(null, null);
         levelManager.GetMethod("LoadLevelInfoFromFile", flags).Invoke(null, null);
-        // Set by the editor's Start and never cleared; a new process starts with it off.
+        // Set by the editor's Start and by a world-map tap, and never cleared; a new process starts without them.
         LevelEditorController.IsInLevelEditor = false;
+        GameController.LevelSelectedFromLevelScreen = -1;
     }
 
     private static void Execute(string line)

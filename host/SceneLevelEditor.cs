@@ -19,8 +19,6 @@ static class SceneLevelEditor
 
     private static void BuildScene()
     {
-        Prefabs.RegisterBoardPrefabs();
-
         var camera = Build.Go("Main Camera", null, "MainCamera");
         camera.Add<Camera>();
         camera.Add<LevelEditorCamera>();

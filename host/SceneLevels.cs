@@ -240,8 +240,6 @@ static class SceneLevels
     /// </summary>
     private static void Level(EnvironmentType environment, int firstLevel)
     {
-        Prefabs.RegisterBoardPrefabs();
-
         var controllerObject = Build.Go("GameController");
         var game = controllerObject.Add<GameController>();
         game.levelSelected = firstLevel;

@@ -5,6 +5,7 @@ static class Scenes
 {
     public static void RegisterAll()
     {
+        Prefabs.RegisterBoardPrefabs();
         SceneMenus.Register();
         SceneLevels.Register();
         SceneLevelEditor.Register();
