@@ -359,7 +359,7 @@ public static class Host
     }
 
     /// <summary>
-    /// What a player sees of one object: name, active, text, sprite, toggle, slider, interactable, tile type, position.
+    /// What a player sees of one object: name, active, text, sprite, colour when not white, toggle, slider, interactable, tile type, position.
     /// </summary>
     private static string Describe(GameObject go)
     {
@@ -387,6 +387,10 @@ public static class Host
         if (image != null && image.sprite != null)
         {
             text.Append(" sprite=" + image.sprite.name);
+        }
+        if (image != null && !image.color.Equals(new Color(1, 1, 1)))
+        {
+            text.Append(" color=" + image.color);
         }
         var toggle = go.GetComponent<Toggle>();
         if (toggle != null)
