@@ -209,6 +209,9 @@ static class SceneLevels
     {
         var go = Build.Ui("FloatingTokenCounterText", null, 0, 0, 80, 40);
         go.Add<Animator>();
+        var done = go.Add<ClipEndEvent>();
+        done.Clip = new AnimationClip { name = "FloatingText", length = 1f };
+        done.FunctionName = "DoneFloating";
         var text = Build.Ui("Text", go, 0, 0, 80, 40).Add<Text>();
         text.raycastTarget = false;
         return go.Add<FloatingTokenCounterText>();
