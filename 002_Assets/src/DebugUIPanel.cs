@@ -96,7 +96,7 @@ public class DebugUIPanel : UIBehaviour
 
 		// Only the token's world y is used, so the pointer slides vertically. Stopping the running
 		// tween first makes the MoveBy delta start from where the pointer currently is.
-		var positionInScrollsSpace = new Vector3(0, token.rectTransform.position.y);
+		var positionInScrollsSpace = new Vector3(_debugPointer.position.x, token.rectTransform.position.y);
 
 		iTween.Stop(_debugPointer.gameObject);
 		iTween.MoveBy(_debugPointer.gameObject, positionInScrollsSpace - _debugPointer.position, SIDEBAR_SLIDE_IN_TIME);
