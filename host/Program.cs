@@ -215,6 +215,15 @@ public static class Host
                 Step();
                 for (int i = 1; i <= DragSteps; i++)
                 {
+                    // Onto a slot, as a player watching the block: a dragged block floats above the finger, and a
+                    // slot moves down while a gap opens above it, so the finger heads for where the block's centre
+                    // meets the slot now.
+                    to = ScreenPoint(target);
+                    var dragged = UnityEngine.Object.FindObjectsOfType<AToken>().FirstOrDefault(t => t.BeingDragged);
+                    if (dragged != null && target.GetComponent<Placement>() != null)
+                    {
+                        to -= dragged.ClickOffset;
+                    }
                     EventSystem.PointerMove(Vector2.Lerp(from, to, (float)i / DragSteps));
                     Step();
                 }
