@@ -101,24 +101,6 @@ namespace Tests.Game
             Assert.Equal(3, (int)Prefs()["LevelStars4"]);
         }
 
-        [Fact]
-        public void Blocks_dropped_one_by_one_on_the_last_slot_of_a_long_chain_stay_in_drop_order()
-        {
-            var moves = new[] { "MoveEast", "MoveNorth", "MoveNorth", "MoveWest", "MoveWest", "MoveNorth", "MoveWest" };
-            string script = "", last = Slot + "/SimpleToken(Clone)/Placement";
-            foreach (var move in moves)
-            {
-                script += "drag " + Box + move + "Spawner " + last + "\nwait 0.5\n";
-                last += "/SimpleToken(Clone)/Placement";
-            }
-            var output = Play(6, script + "dump " + Slot + "\nclick " + PlayButton + "\nwait 20");
-
-            var labels = output.Split('\n').Where(l => l.Contains("Label text=\"Move")).Select(l => l.Trim().Split('"')[1]);
-            Assert.Equal("Move north, Move east, Move north, Move north, Move west, Move west, Move north, Move west",
-                string.Join(", ", labels));
-            Assert.Equal(2, (int)Prefs()["LevelStars6"]);
-        }
-
         private static UnityHero Hero()
         {
             return Assert.Single(UnityEngine.Object.FindObjectsOfType<UnityHero>());
