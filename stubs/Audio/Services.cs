@@ -1,26 +1,12 @@
-// Stand-in for UnityEngine.Assertions, UnityEngine.CrashLog and UnityEngine.Analytics: assertions throw, crash
-// reporting does nothing, and an analytics event prints one line through Engine.Log.
+// Stand-in for UnityEngine.Assertions, UnityEngine.CrashLog and UnityEngine.Analytics: Assert is there for a
+// `using` line only, crash reporting does nothing, and an analytics event prints one line through Engine.Log.
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine.Assertions
 {
-    public class AssertionException : System.Exception
-    {
-        public AssertionException(string message) : base(message)
-        {
-        }
-    }
-
     public static class Assert
     {
-        public static void IsTrue(bool condition, string message = null)
-        {
-            if (!condition)
-            {
-                throw new AssertionException(message ?? "Assertion failed");
-            }
-        }
     }
 }
 

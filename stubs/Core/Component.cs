@@ -17,7 +17,6 @@ namespace UnityEngine
         public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
         public T[] GetComponents<T>() { return _gameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return _gameObject.GetComponentInChildren<T>(); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return _gameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return _gameObject.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return _gameObject.GetComponentInParent<T>(); }

@@ -32,9 +32,7 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled { get; set; } = true;
         public Material sharedMaterial { get; set; }
-        public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
     }
 
     public class MeshRenderer : Renderer
@@ -50,7 +48,6 @@ namespace UnityEngine
 
     public class AudioClip : Object
     {
-        public float length { get; set; }
     }
 
     public class AudioSource : Behaviour
@@ -107,7 +104,6 @@ namespace UnityEngine
     public enum RenderMode
     {
         ScreenSpaceOverlay = 0,
-        ScreenSpaceCamera = 1,
         WorldSpace = 2
     }
 
@@ -152,7 +148,6 @@ namespace UnityEngine
     public sealed class TextAreaAttribute : Attribute
     {
         public TextAreaAttribute() { }
-        public TextAreaAttribute(int minLines, int maxLines) { }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]

@@ -19,8 +19,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        A = 97, D = 100, E = 101, Q = 113, S = 115, W = 119, Y = 121, Z = 122,
         UpArrow = 273,
         DownArrow = 274,
         RightArrow = 275,
@@ -81,11 +80,6 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
-        IPhonePlayer = 8,
         Android = 11,
         LinuxPlayer = 13
     }
@@ -158,10 +152,8 @@ namespace UnityEngine
         }
 
         public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
-        public static float GetFloat(string key, float defaultValue = 0f) { return Get(key, defaultValue); }
         public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
         public static void SetInt(string key, int value) { Set(key, value); }
-        public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value); }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
 

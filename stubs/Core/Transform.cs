@@ -8,8 +8,7 @@ namespace UnityEngine
 {
     public enum Space
     {
-        World = 0,
-        Self = 1
+        World = 0
     }
 
     public class Transform : Component, IEnumerable
@@ -135,11 +134,6 @@ namespace UnityEngine
             var p = _parent == null ? point : _parent.InverseTransformPoint(point);
             p = Quaternion.Inverse(_localRotation) * (p - _localPosition);
             return new Vector3(Div(p.x, _localScale.x), Div(p.y, _localScale.y), Div(p.z, _localScale.z));
-        }
-
-        public void Translate(Vector3 translation)
-        {
-            Translate(translation, Space.Self);
         }
 
         public void Translate(Vector3 translation, Space relativeTo)

@@ -14,16 +14,9 @@ namespace UnityEngine.EventSystems
         PointerClick = 4,
         Drag = 5,
         Drop = 6,
-        Scroll = 7,
-        UpdateSelected = 8,
-        Select = 9,
-        Deselect = 10,
-        Move = 11,
         InitializePotentialDrag = 12,
         BeginDrag = 13,
-        EndDrag = 14,
-        Submit = 15,
-        Cancel = 16
+        EndDrag = 14
     }
 
     public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler,

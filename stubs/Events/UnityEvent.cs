@@ -15,16 +15,6 @@ namespace UnityEngine.Events
             _listeners.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            _listeners.Remove(call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            _listeners.Clear();
-        }
-
         public void Invoke()
         {
             // A copy, so listeners may add or remove listeners while it runs.
@@ -42,11 +32,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call)
         {
             _listeners.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            _listeners.Remove(call);
         }
 
         public void RemoveAllListeners()

@@ -195,10 +195,6 @@ namespace UnityEngine.UI
         {
         }
 
-        public class SubmitEvent : UnityEvent<string>
-        {
-        }
-
         private string _text = "";
 
         public Text textComponent;
@@ -211,8 +207,6 @@ namespace UnityEngine.UI
             get { return onValueChanged; }
             set { onValueChanged = value; }
         }
-
-        public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
 
         /// <summary>A new text is shown in textComponent and fires onValueChanged.</summary>
         public string text
