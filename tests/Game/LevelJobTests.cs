@@ -106,24 +106,14 @@ namespace Tests.Game
             return Assert.Single(UnityEngine.Object.FindObjectsOfType<UnityHero>());
         }
 
-        /// <summary>
-        /// Opens the world map with the level as the last played and highest unlocked one, taps it (a selected level
-        /// plays), then runs the script in the level scene.
-        /// </summary>
         private string Play(int level, string script)
         {
-            Directory.CreateDirectory(_save);
-            File.WriteAllText(Path.Combine(_save, "PlayerPrefs.json"), "{\"FirstRun\":0,\"HasSeenUnlockAnim\":1,"
-                + "\"SeenStoryPageBeginning\":1,\"LastPlayedLevel\":" + level + ",\"UnlockedLevel\":" + level + "}");
-            var output = new StringWriter();
-            Host.Run(new[] { "--scene", "WorldMap", "--save", _save },
-                new StringReader("wait 1\nclick Canvas/WorldMap/Content/Level" + level + "\nwait 3\n" + script), output);
-            return output.ToString();
+            return HostRun.PlayLevel(_save, level, script);
         }
 
         private JObject Prefs()
         {
-            return JObject.Parse(File.ReadAllText(Path.Combine(_save, "PlayerPrefs.json")));
+            return HostRun.Prefs(_save);
         }
     }
 }

@@ -112,22 +112,14 @@ namespace Tests.Game
             Assert.True(Host.Find("Canvas/CertificateWindow/Window").activeSelf);
         }
 
-        /// <summary>Runs the script in this test's save folder, seeded with the prefs given as JSON members.</summary>
         private string Run(string script, string prefs = null, params string[] args)
         {
-            Directory.CreateDirectory(_save);
-            if (prefs != null)
-            {
-                File.WriteAllText(Path.Combine(_save, "PlayerPrefs.json"), "{" + prefs + "}");
-            }
-            var output = new StringWriter();
-            Host.Run(args.Concat(new[] { "--save", _save }).ToArray(), new StringReader(script), output);
-            return output.ToString();
+            return HostRun.Run(_save, script, prefs, args);
         }
 
         private JObject Prefs()
         {
-            return JObject.Parse(File.ReadAllText(Path.Combine(_save, "PlayerPrefs.json")));
+            return HostRun.Prefs(_save);
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -46,7 +45,7 @@ namespace Tests.Game
             Assert.StartsWith("RedButton (inactive)", After(output, "RedButton"));
             Assert.StartsWith("SimpleTokenDragger @", After(output, "SimpleTokenDragger"));
             Assert.StartsWith("PlayButtonPointer @", After(output, "PlayButtonPointer"));
-            var prefs = JObject.Parse(File.ReadAllText(Path.Combine(_save, "PlayerPrefs.json")));
+            var prefs = HostRun.Prefs(_save);
             Assert.Equal(3, (int)prefs["LevelStars5"]);
             Assert.Equal(6, (int)prefs["UnlockedLevel"]);
         }
@@ -76,16 +75,9 @@ namespace Tests.Game
             return lines[lines.FindIndex(l => l.StartsWith("> print ") && l.EndsWith("/" + name)) + 1];
         }
 
-        /// <summary>Opens the world map with level 5 the last played and highest unlocked, taps it, runs the script.</summary>
         private string PlayLevel5(string script)
         {
-            Directory.CreateDirectory(_save);
-            File.WriteAllText(Path.Combine(_save, "PlayerPrefs.json"), "{\"FirstRun\":0,\"HasSeenUnlockAnim\":1,"
-                + "\"SeenStoryPageBeginning\":1,\"LastPlayedLevel\":5,\"UnlockedLevel\":5}");
-            var output = new StringWriter();
-            Host.Run(new[] { "--scene", "WorldMap", "--save", _save },
-                new StringReader("wait 1\nclick Canvas/WorldMap/Content/Level5\nwait 4\n" + script), output);
-            return output.ToString();
+            return HostRun.PlayLevel(_save, 5, script);
         }
     }
 }
