@@ -1,4 +1,5 @@
 using System.Linq;
+using Assets.Code.Board.Objects.Enemy;
 using Radiant.Boxes;
 using UnityEngine;
 
@@ -112,20 +113,27 @@ static class Prefabs
     }
 
     /// <summary>
-    /// The enemy faces -z (Down) unrotated; its vision child is scaled along z by the vision length, and the trigger
-    /// box of StaticEffect reaches over the tiles in front.
+    /// The enemy faces -z (Down) unrotated; its vision is scaled along z by the vision length, and the trigger box of
+    /// StaticEffect reaches over the tiles in front. The vision is under the animated Character, whose router passes
+    /// the kill clips' events on to it.
     /// </summary>
     private static GameObject LineOfSightEnemy()
     {
         var go = BoardObject("LineOfSightEnemy");
         var enemy = go.Add<UnityLineOfSightEnemy>();
-        Build.Go("Character", go).Add<Animator>();
+        var character = Build.Go("Character", go);
+        character.Add<Animator>();
+        character.Add<LineOfSightEnemyAnimationEventsRouter>();
         enemy.animationClips = Clips("MoveForward", "MoveBackward", "MoveLeft", "MoveRight", "JumpKill", "RangedKill");
+        KillEvents(character, enemy.animationClips[4], (0.1f, "NormalVisionHide"), (0.3f, "InAirBurstVisionShow"),
+            (0.5f, "InAirBurstVisionHide"), (0.5f, "JumpKillStartParticles"), (0.9f, "NormalVisionShow"));
+        KillEvents(character, enemy.animationClips[5], (0.1f, "KillVisionShow"), (0.3f, "RangeKillStartParticles"),
+            (0.8f, "KillVisionHide"));
         enemy.LaserAudioSource = go.Add<AudioSource>();
         enemy.PushedAudioSource = go.Add<AudioSource>();
         enemy.KillAudioSource = go.Add<AudioSource>();
 
-        var vision = Build.Go("LOSEnemyVision", go);
+        var vision = Build.Go("LOSEnemyVision", character);
         vision.Add<LOSEnemyVision>();
         vision.Add<Rigidbody>().isKinematic = true;
         var eye = Build.Go("LOS_EyeEffect", vision);
@@ -136,6 +144,15 @@ static class Prefabs
         sight.size = new Vector3(0.3f, 0.3f, 0.7f);
         Build.Go("KillEffect", eye);
         return go;
+    }
+
+    /// <summary>A kill clip of the enemy's animator: its trigger (the clip's name) plays it once, sending its events.</summary>
+    private static void KillEvents(GameObject animated, AnimationClip clip, params (float, string)[] events)
+    {
+        var kill = animated.Add<ClipEvents>();
+        kill.Clip = clip;
+        kill.Parameter = clip.name;
+        kill.Events = events;
     }
 
     private static GameObject Patch()

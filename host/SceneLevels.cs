@@ -209,9 +209,9 @@ static class SceneLevels
     {
         var go = Build.Ui("FloatingTokenCounterText", null, 0, 0, 80, 40);
         go.Add<Animator>();
-        var done = go.Add<ClipEndEvent>();
+        var done = go.Add<ClipEvents>();
         done.Clip = new AnimationClip { name = "FloatingText", length = 1f };
-        done.FunctionName = "DoneFloating";
+        done.Events = new[] { (1f, "DoneFloating") };
         var text = Build.Ui("Text", go, 0, 0, 80, 40).Add<Text>();
         text.raycastTarget = false;
         return go.Add<FloatingTokenCounterText>();
@@ -635,13 +635,21 @@ static class SceneLevels
         manager.PlayButtonPointer = Pointer<TutorialPlayButtonPointer>("PlayButtonPointer", go);
     }
 
-    /// <summary>The hand that carries a block from the toolbox to the code canvas; the block rides on its pointer.</summary>
+    /// <summary>
+    /// The hand that carries a block from the toolbox to the code canvas; the block rides on its pointer. While its
+    /// animator plays, the carry clip spawns the block at its start and takes it away at its end, loop after loop.
+    /// </summary>
     private static TutorialHandTokenDragger Dragger(string name, GameObject parent)
     {
         var go = Build.Ui(name, parent, ToolboxX, 250, 120, 120);
         go.Add<CanvasGroup>();
+        go.Add<Animator>();
+        var carry = go.Add<ClipEvents>();
+        carry.Clip = new AnimationClip { name = "Carry", length = 2f };
+        carry.Parameter = "Playing";
+        carry.Loop = true;
+        carry.Events = new[] { (0f, "SpawnToken"), (2f, "DestroyToken") };
         var carrier = Build.Ui("TutorialTokenDragger", go, ToolboxX, 250, 120, 120);
-        carrier.Add<Animator>();
         Picture("Hand", carrier, ToolboxX, 250, 120, 120).raycastTarget = false;
         Build.Ui("pointer", carrier, ToolboxX - 40, 290, 10, 10);
         var hand = go.Add<TutorialHandTokenDragger>();

@@ -55,6 +55,9 @@ public class TutorialHandTokenDragger : ATutorialHand
     // Callbakc when dragging starts
     Func<AToken, bool> startDragCallback = (t) =>
       {
+        // The taken token is no longer the hand's, so the pause below leaves it for the player
+        _hasInstancedNewToken = false;
+
         // tutorial pause to continue tooltip user is using
         PauseTutorial();
 
@@ -63,8 +66,6 @@ public class TutorialHandTokenDragger : ATutorialHand
         // Swaps in AToken.AllowInteractionFunc, so later drags of this token no longer pause the
         // tutorial.
         t.AllowInteractionRecursive(AToken.AllowInteractionFunc);
-
-        _hasInstancedNewToken = false;
 
         return true;
       };

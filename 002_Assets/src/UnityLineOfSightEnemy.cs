@@ -101,18 +101,18 @@ public class UnityLineOfSightEnemy : UnityEnemy<LineOfSightEnemy>
 
         Vision.Setup(coveredTiles.Count, this);
 
-        // Down needs no rotation, so the model faces Down by default; other Direction values leave
-        // it unrotated too.
+        // Down needs no rotation, so the model faces Down (-z) by default, and -90 about y turns it
+        // Right (+x); other Direction values leave it unrotated too.
         switch (enemy.LookInDirection)
         {
             case Direction.Up:
                 this.transform.Rotate(0,180,0);
                 break;
             case Direction.Right:
-                this.transform.Rotate(0, 90, 0);
+                this.transform.Rotate(0, -90, 0);
                 break;
             case Direction.Left:
-                this.transform.Rotate(0, -90, 0);
+                this.transform.Rotate(0, 90, 0);
                 break;
         }
 

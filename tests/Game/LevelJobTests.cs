@@ -101,6 +101,17 @@ namespace Tests.Game
             Assert.Equal(3, (int)Prefs()["LevelStars4"]);
         }
 
+        [Fact]
+        public void Walking_into_the_east_looking_enemys_sight_on_level_6_starts_its_kill_and_saves_no_stars()
+        {
+            Play(6, "type " + Ui + "CodeInput MoveNorth MoveNorth\nclick " + Ui + "RunCodeButton\nwait 1.8");
+
+            var vision = Assert.Single(UnityEngine.Object.FindObjectsOfType<LOSEnemyVision>());
+            Assert.True(vision.transform.Find("LOS_EyeEffect/KillEffect").gameObject.activeSelf);
+            Assert.True(Hero().DisintegrateParticles.gameObject.activeSelf);
+            Assert.Null(Prefs()["LevelStars6"]);
+        }
+
         private static UnityHero Hero()
         {
             return Assert.Single(UnityEngine.Object.FindObjectsOfType<UnityHero>());

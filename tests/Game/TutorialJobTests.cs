@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using Radiant.Boxes.Action;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -66,6 +67,16 @@ namespace Tests.Game
             Assert.Equal(2, Host.Find(CodeCanvas).GetComponentsInChildren<TwoBranchToken>().Length);
             Assert.False(Host.Find(Box + "IfSpawner").GetComponent<Selectable>().interactable);
             Assert.True(Host.Find(Box + "MoveWestSpawner").GetComponent<Selectable>().interactable);
+        }
+
+        [Fact]
+        public void On_level_1_a_block_taken_from_the_lessons_hand_goes_into_the_program_and_the_lesson_moves_on()
+        {
+            HostRun.PlayLevel(_save, 1, "click Canvas/TutorialManager/HeroTutorial\nwait 1\ndrag Canvas/TutorialManager/"
+                + "TokenDraggerHand/TutorialTokenDragger/pointer/SimpleToken(Clone) " + Chain + "\nwait 1");
+
+            Assert.Equal(ActionType.MoveWest, Assert.Single(Host.Find(Chain).GetComponentsInChildren<SimpleToken>()).TokenType);
+            Assert.True(Host.Find("Canvas/TutorialManager/PlayButtonHand").activeSelf);
         }
 
         /// <summary>The line printed for the first "print" command whose path ends with the name.</summary>
