@@ -368,7 +368,8 @@ public static class Host
     }
 
     /// <summary>
-    /// What a player sees of one object: name, active, text, sprite, colour when not white, toggle, slider, interactable, tile type, position.
+    /// What a player sees of one object: name, active, text, sprite, colour when not white, toggle, slider, interactable, a
+    /// group's alpha when below 1, tile type, position.
     /// </summary>
     private static string Describe(GameObject go)
     {
@@ -415,6 +416,11 @@ public static class Host
         if (selectable != null && !selectable.interactable)
         {
             text.Append(" interactable=False");
+        }
+        var group = go.GetComponent<CanvasGroup>();
+        if (group != null && group.alpha < 1)
+        {
+            text.Append(string.Format(CultureInfo.InvariantCulture, " alpha={0:0.##}", group.alpha));
         }
         var tile = go.GetComponent<Tile>();
         if (tile != null)

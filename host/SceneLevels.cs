@@ -60,7 +60,7 @@ static class SceneLevels
         Engine.RegisterScene("OasisLevelScene", () => Level(EnvironmentType.Oasis, 1));
         Engine.RegisterScene("ForestLevelScene", () => Level(EnvironmentType.Forest, 4));
         Engine.RegisterScene("VolcanoLevelScene", () => Level(EnvironmentType.Volcano, 6));
-        Engine.RegisterScene("HourOfCodeLevelScene", () => Level(EnvironmentType.Oasis, 1));
+        Engine.RegisterScene("HourOfCodeLevelScene", () => Level(EnvironmentType.Oasis, 1, true));
     }
 
     //==========================================
@@ -241,7 +241,7 @@ static class SceneLevels
     /// finds the tagged parts in it. <paramref name="firstLevel"/> is the level the scene plays when opened
     /// directly (the inspector's levelSelected).
     /// </summary>
-    private static void Level(EnvironmentType environment, int firstLevel)
+    private static void Level(EnvironmentType environment, int firstLevel, bool hourOfCode = false)
     {
         var controllerObject = Build.Go("GameController");
         var game = controllerObject.Add<GameController>();
@@ -277,7 +277,7 @@ static class SceneLevels
         ui.PhoneUI = FormFactorUi("PhoneUI", canvas, metric, true);
         ThreeStarSlideIn(canvas, metric);
 
-        Tutorials(canvas);
+        Tutorials(canvas, hourOfCode);
         // The settings menu is drawn over the panel that closes it when tapped outside it.
         Picture("TransparencyPanel", canvas, Width / 2, Height / 2, Width, Height).gameObject.Add<EventTrigger>().gameObject.SetActive(false);
         SettingsMenu(canvas);
@@ -575,9 +575,9 @@ static class SceneLevels
             Picture("Star3", panel, Width / 2 + 120, 480, 100, 100).gameObject
         };
         results.OptimalTokenCountText = Label("OptimalTokenCountText", panel, Width / 2, 400, 200, 50, null);
-        Clickable("ReplayButton", panel, Width / 2 - 160, 270, 140, 70, "Replay", GameController.ReplayLevel);
-        Clickable("MapButton", panel, Width / 2, 270, 140, 70, "WorldMap", GameController.BackToWorldMap);
-        Clickable("MenuButton", panel, Width / 2 + 160, 270, 140, 70, "Menu", GameController.BackToMainMenu);
+        Clickable("ReplayButton", panel, Width / 2 - 160, 220, 140, 70, "Replay", GameController.ReplayLevel);
+        Clickable("MapButton", panel, Width / 2, 220, 140, 70, "WorldMap", GameController.BackToWorldMap);
+        Clickable("MenuButton", panel, Width / 2 + 160, 220, 140, 70, "Menu", GameController.BackToMainMenu);
         panel.SetActive(false);
     }
 
@@ -599,12 +599,12 @@ static class SceneLevels
     // Tutorials
 
     /// <summary>
-    /// The lessons (levels.md): the simple tutorial on level 1 (the hero overlay, the hand dragging a MoveWest block,
-    /// the hand pointing at play), the If lesson on level 5 of the main game and the Repeat lesson on level 3 (no If
-    /// lesson in HourOfCode, whose level 2 has a preset program instead of the Repeat lesson). The hands are inactive
-    /// until their lesson shows them; the overlay hides itself when it wakes.
+    /// The lessons: the simple tutorial on level 1 (the hero overlay, the hand dragging a MoveWest block, the hand
+    /// pointing at play), the hand pointing at the MoveNorth entry on level 2 of the main game (HourOfCode's level 2
+    /// has no MoveNorth), and the Repeat and If lessons on levels 3 and 5 of the main game and 3 and 4 of HourOfCode.
+    /// The hands are inactive until their lesson shows them; the overlay hides itself when it wakes.
     /// </summary>
-    private static void Tutorials(GameObject canvas)
+    private static void Tutorials(GameObject canvas, bool hourOfCode)
     {
         var simple = Build.Ui("TutorialManager", canvas, Width / 2, Height / 2, Width, Height);
         var manager = simple.Add<TutorialManager>();
@@ -618,9 +618,15 @@ static class SceneLevels
             new TutorialInfo { PriorityOrder = 1, OnLevel = 1, TokenType = ActionType.MoveWest, Tutorial = dragger },
             new TutorialInfo { PriorityOrder = 2, OnLevel = 1, TokenType = ActionType.MoveWest, Tutorial = play }
         };
+        if (!hourOfCode)
+        {
+            var pointer = Pointer<TutorialHandPointer>("TokenPointerHand", simple);
+            manager.TutorialInfos = manager.TutorialInfos.Append(new TutorialInfo
+                { PriorityOrder = 0, OnLevel = 2, TokenType = ActionType.MoveNorth, Tutorial = pointer }).ToArray();
+        }
 
-        Forced<IfTutorialManager>("IfTutorialManager", canvas, 5, 0);
-        Forced<RepeatTutorialManager>("RepeatTutorialManager", canvas, 3, 0);
+        Forced<IfTutorialManager>("IfTutorialManager", canvas, 5, 4);
+        Forced<RepeatTutorialManager>("RepeatTutorialManager", canvas, 3, 3);
     }
 
     private static void Forced<T>(string name, GameObject canvas, int boxIslandLevel, int hourOfCodeLevel) where T : ForcedTutorialManager

@@ -22,7 +22,9 @@ namespace Tests.Data
             { "Level05_IfLesson", "RepeatUntil(OnYellowTile){MoveWest}If(OnYellowTile){MoveWest}" },
             { "Level06_Lookout", "MoveNorth MoveEast RepeatUntil(OnRedTile){MoveNorth} RepeatUntil(OnYellowTile){MoveWest}" },
             { "HourOfCode01_FirstStep", "MoveWest" },
-            { "HourOfCode02_Repeat", "RepeatUntil(OnYellowTile){MoveWest}" }
+            { "HourOfCode02_Repeat", "RepeatUntil(OnYellowTile){MoveWest}" },
+            { "HourOfCode03_RepeatLesson", "RepeatUntil(OnYellowTile){MoveWest}" },
+            { "HourOfCode04_IfLesson", "RepeatUntil(OnYellowTile){MoveWest}If(OnYellowTile){MoveWest}" }
         };
 
         private static string LevelsFolder()

@@ -99,14 +99,17 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void HourOfCode_winning_the_last_level_and_returning_to_the_map_opens_the_certificate_window()
+        public void HourOfCode_winning_the_last_level_4_and_returning_to_the_map_opens_the_certificate_window_and_level_2_does_not()
         {
-            var output = Run("wait 1\nprint Canvas/CertificateWindow/Window\nclick Canvas/WorldMap/Content/Level2\nwait 1\n"
-                + "click Canvas/PlayButton\nwait 3\ntype Canvas/TabletUI/CodeInput RepeatUntil(OnYellowTile){MoveWest}\n"
-                + "click Canvas/TabletUI/RunCodeButton\nwait 8\nclick Canvas/TabletUI/ResultContainer/Panel/MapButton\nwait 2",
+            const string Win = "click Canvas/WorldMap/Content/Level{0}\nwait 1\nclick Canvas/PlayButton\nwait 3\n"
+                + "type Canvas/TabletUI/CodeInput {1}\nclick Canvas/TabletUI/RunCodeButton\nwait 10\n"
+                + "click Canvas/TabletUI/ResultContainer/Panel/MapButton\nwait 2\nprint Canvas/CertificateWindow/Window\n";
+            var output = Run("wait 1\n" + string.Format(Win, 2, "RepeatUntil(OnYellowTile){MoveWest}")
+                + string.Format(Win, 4, "RepeatUntil(OnYellowTile){MoveWest}If(OnYellowTile){MoveWest}"),
                 null, "--edition", "HourOfCode", "--scene", "HourOfCodeWorldMap");
 
             Assert.Contains("Window (inactive", output);
+            Assert.Equal(3, (int)Prefs()["LevelStars2"]);
             Assert.Contains("scene: HourOfCodeLevelScene", output);
             Assert.Equal("HourOfCodeWorldMap", Application.loadedLevelName);
             Assert.True(Host.Find("Canvas/CertificateWindow/Window").activeSelf);

@@ -79,6 +79,31 @@ namespace Tests.Game
             Assert.True(Host.Find("Canvas/TutorialManager/PlayButtonHand").activeSelf);
         }
 
+        [Fact]
+        public void On_level_2_the_hand_pointing_at_MoveNorth_pauses_for_a_drag_comes_back_without_one_and_goes_with_one()
+        {
+            const string Hand = "Canvas/TutorialManager/TokenPointerHand";
+            var output = HostRun.PlayLevel(_save, 2, "drag " + Box + "MoveWestSpawner " + Chain + "\nprint " + Hand
+                + "\nwait 0.5\nprint " + Hand + "\ndrag " + Box + "MoveNorthSpawner " + Chain + "\nwait 0.5");
+
+            Assert.Equal(Host.Find(Box + "MoveNorthSpawner").transform.position, Host.Find(Hand + "/pointer").transform.position);
+            Assert.StartsWith("TokenPointerHand alpha=0 @", After(output, "TokenPointerHand"));
+            Assert.Contains("TokenPointerHand @", output);
+            Assert.Equal(TutorialState.Paused, Host.Find(Hand).GetComponent<TutorialHandPointer>().State);
+            Assert.Equal(0, Host.Find(Hand).GetComponent<CanvasGroup>().alpha);
+        }
+
+        [Fact]
+        public void HourOfCode_level_3_starts_the_Repeat_lesson()
+        {
+            HostRun.Run(_save, "wait 1\nclick Canvas/WorldMap/Content/Level3\nwait 1\nclick Canvas/PlayButton\nwait 4", null,
+                "--edition", "HourOfCode", "--scene", "HourOfCodeWorldMap");
+
+            Assert.True(Host.Find("Canvas/RepeatTutorialManager").GetComponent<RepeatTutorialManager>().IsInTutorialLevel);
+            Assert.Equal(TutorialState.Playing, Host.Find("Canvas/RepeatTutorialManager/TwoBranchTokenDragger")
+                .GetComponent<TutorialHandTokenDragger>().State);
+        }
+
         /// <summary>The line printed for the first "print" command whose path ends with the name.</summary>
         private static string After(string output, string name)
         {
