@@ -183,7 +183,7 @@ static class SceneLevels
 
     /// <summary>
     /// The start block: a move block's parts with an always open slot below it, and the preset programs of the
-    /// levels that have one (levels.md: level 6 of the main game, level 2 of HourOfCode).
+    /// levels that have one (level 6 of the main game, level 2 of HourOfCode).
     /// </summary>
     private static OnStartToken OnStartTokenPrefab()
     {

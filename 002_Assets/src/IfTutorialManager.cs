@@ -100,7 +100,7 @@ public class IfTutorialManager : ForcedTutorialManager
         SimpleTokenDragger.TokenType = ActionType.MoveWest;
         SimpleTokenDragger.IsDraggingIntoBlock = true;
 
-        // The step ends as soon as any Forward token sits anywhere in the tree under the start
+        // The step ends as soon as any MoveWest token sits anywhere in the tree under the start
         // token.
         SimpleTokenDragger.DoneDraggingIntoBlockCallBack = () =>
         {

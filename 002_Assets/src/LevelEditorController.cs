@@ -189,7 +189,7 @@ public class LevelEditorController : MonoBehaviour
                 manipulator.Setup(tileType);
                 if (tileType == TileType.WhiteTile)
                 {
-                    // Normal tiles become the default tool, though its toggle stays off because
+                    // WhiteTile tiles become the default tool, though its toggle stays off because
                     // AddManipulator clears it.
                     CurrentManipulator = manipulator;
                 }

@@ -8,7 +8,7 @@ using UnityEngine.Events;
 using Radiant.Boxes.Blockly;
 
 /// <summary>
-/// Guided loop lesson: drag in Repeat, pick a colour, drag Forward into the loop, press play. Each
+/// Guided loop lesson: drag in Repeat, pick a colour, drag MoveWest into the loop, press play. Each
 /// step locks controls first, and its hand's done callback advances the lesson.
 /// </summary>
 public class RepeatTutorialManager : ForcedTutorialManager
@@ -93,7 +93,7 @@ public class RepeatTutorialManager : ForcedTutorialManager
         }
         break;
       case ForceTutorialState.DragInSimpleToken:
-        // Two tokens under the start token, as when Forward sits inside Repeat.
+        // Two tokens under the start token, as when MoveWest sits inside Repeat.
         if (UIController.OnStartToken.GetAllChildTokens().Count() == 2)
         {
           return ForceTutorialState.PressPlay;
@@ -105,8 +105,8 @@ public class RepeatTutorialManager : ForcedTutorialManager
 
   private static void SetupLocks(ForceTutorialState state)
   {
-    // Locks applied in every step: no canvas taps, the picker can't be dismissed, only Hand tokens
-    // under the start token react, and only empty always-open placements accept tokens.
+    // Locks applied in every step: no canvas taps, the picker can't be dismissed, only the OnStart
+    // token itself reacts, and only empty always-open placements accept tokens.
     UIController.AllowCanvasClicks = false;
     UIController.ColorPicker.AllowDismissal = false;
     UIController.OnStartToken.AllowInteractionRecursive((token) => { return token.TokenType == ActionType.OnStart; });

@@ -103,7 +103,7 @@ public class TutorialHandTokenDragger : ATutorialHand
       if (token.gameObject.activeSelf)
       {
         // Each frame, every active loose token the player isn't holding is hidden, except the
-        // tutorial's own token and Hand tokens. This also closes the colour picker.
+        // tutorial's own token and OnStart tokens. This also closes the colour picker.
         bool validToBeHidden = (token.IsTutorialSpawnedToken == false &&
                                 token.BeingDragged == false &&
                                 token.TokenType != ActionType.OnStart &&

@@ -27,10 +27,10 @@ public class TutorialManager : MonoBehaviour
   /// </summary>
   public void SetupForLevel(int levelID, System.Action tutorialsFinishedCallback)
   {
-    //Only allow dragging and setting Forward token
+    //Only allow dragging and setting MoveWest token
     if (levelID == 1)
     {
-      // Only on level 1 does this lock every spawner except Forward. Other levels leave the
+      // Only on level 1 does this lock every spawner except MoveWest. Other levels leave the
       // spawner buttons as they were.
       foreach (ATokenSpawner tokenSpawner in UIController.ToolBox.TokenSpawners)
       {
