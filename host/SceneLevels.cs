@@ -561,7 +561,10 @@ static class SceneLevels
         container.SetActive(false);
     }
 
-    /// <summary>The results: an always active holder whose panel shows the stars, the optimal count and the buttons.</summary>
+    /// <summary>
+    /// The results: an always active holder whose panel shows the stars, the optimal count and the buttons (below the
+    /// block a carrying lesson hand holds, which goes on looping over the results and would take their taps).
+    /// </summary>
     private static void Results(GameObject root)
     {
         var holder = Build.Ui("ResultContainer", root, Width / 2, Height / 2, 600, 420, "ResultContainer");
