@@ -13,6 +13,16 @@ class ClipEvents : MonoBehaviour
     /// <summary>The functions the clip's events call, in order, each at its time in the clip.</summary>
     public (float Time, string Function)[] Events;
 
+    /// <summary>Adds the events of <paramref name="clip"/> to the animated object, played as the parameter says.</summary>
+    public static void Add(GameObject animated, AnimationClip clip, string parameter, bool loop, params (float, string)[] events)
+    {
+        var clipEvents = animated.AddComponent<ClipEvents>();
+        clipEvents.Clip = clip;
+        clipEvents.Parameter = parameter;
+        clipEvents.Loop = loop;
+        clipEvents.Events = events;
+    }
+
     void OnEnable()
     {
         StartCoroutine(Play());

@@ -125,10 +125,11 @@ static class Prefabs
         character.Add<Animator>();
         character.Add<LineOfSightEnemyAnimationEventsRouter>();
         enemy.animationClips = Clips("MoveForward", "MoveBackward", "MoveLeft", "MoveRight", "JumpKill", "RangedKill");
-        KillEvents(character, enemy.animationClips[4], (0.1f, "NormalVisionHide"), (0.3f, "InAirBurstVisionShow"),
-            (0.5f, "InAirBurstVisionHide"), (0.5f, "JumpKillStartParticles"), (0.9f, "NormalVisionShow"));
-        KillEvents(character, enemy.animationClips[5], (0.1f, "KillVisionShow"), (0.3f, "RangeKillStartParticles"),
-            (0.8f, "KillVisionHide"));
+        ClipEvents.Add(character, enemy.animationClips[4], "JumpKill", false, (0.1f, "NormalVisionHide"),
+            (0.3f, "InAirBurstVisionShow"), (0.5f, "InAirBurstVisionHide"), (0.5f, "JumpKillStartParticles"),
+            (0.9f, "NormalVisionShow"));
+        ClipEvents.Add(character, enemy.animationClips[5], "RangedKill", false, (0.1f, "KillVisionShow"),
+            (0.3f, "RangeKillStartParticles"), (0.8f, "KillVisionHide"));
         enemy.LaserAudioSource = go.Add<AudioSource>();
         enemy.PushedAudioSource = go.Add<AudioSource>();
         enemy.KillAudioSource = go.Add<AudioSource>();
@@ -144,15 +145,6 @@ static class Prefabs
         sight.size = new Vector3(0.3f, 0.3f, 0.7f);
         Build.Go("KillEffect", eye);
         return go;
-    }
-
-    /// <summary>A kill clip of the enemy's animator: its trigger (the clip's name) plays it once, sending its events.</summary>
-    private static void KillEvents(GameObject animated, AnimationClip clip, params (float, string)[] events)
-    {
-        var kill = animated.Add<ClipEvents>();
-        kill.Clip = clip;
-        kill.Parameter = clip.name;
-        kill.Events = events;
     }
 
     private static GameObject Patch()

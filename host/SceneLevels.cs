@@ -209,9 +209,7 @@ static class SceneLevels
     {
         var go = Build.Ui("FloatingTokenCounterText", null, 0, 0, 80, 40);
         go.Add<Animator>();
-        var done = go.Add<ClipEvents>();
-        done.Clip = new AnimationClip { name = "FloatingText", length = 1f };
-        done.Events = new[] { (1f, "DoneFloating") };
+        ClipEvents.Add(go, new AnimationClip { name = "FloatingText", length = 1f }, null, false, (1f, "DoneFloating"));
         var text = Build.Ui("Text", go, 0, 0, 80, 40).Add<Text>();
         text.raycastTarget = false;
         return go.Add<FloatingTokenCounterText>();
@@ -653,11 +651,8 @@ static class SceneLevels
         var go = Build.Ui(name, parent, ToolboxX, 250, 120, 120);
         go.Add<CanvasGroup>();
         go.Add<Animator>();
-        var carry = go.Add<ClipEvents>();
-        carry.Clip = new AnimationClip { name = "Carry", length = 2f };
-        carry.Parameter = "Playing";
-        carry.Loop = true;
-        carry.Events = new[] { (0f, "SpawnToken"), (2f, "DestroyToken") };
+        ClipEvents.Add(go, new AnimationClip { name = "Carry", length = 2f }, "Playing", true, (0f, "SpawnToken"),
+            (2f, "DestroyToken"));
         var carrier = Build.Ui("TutorialTokenDragger", go, ToolboxX, 250, 120, 120);
         Picture("Hand", carrier, ToolboxX, 250, 120, 120).raycastTarget = false;
         Build.Ui("pointer", carrier, ToolboxX - 40, 290, 10, 10);
