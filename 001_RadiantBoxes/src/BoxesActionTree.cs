@@ -47,7 +47,7 @@ namespace Radiant.Boxes
 
         /// <summary>
         /// Renders the tree as C-like code. Chained simple actions keep the same indent. A block's
-        /// body and its outside branch are both rendered at indent + 4.
+        /// body is rendered at indent + 4 and what follows the block at the block's own indent.
         /// </summary>
         protected override string DisplayTreeNode(IActionTreeNode<BoxesGameBoard, ABoxesAction> node, int indent)
         {
@@ -72,15 +72,10 @@ namespace Radiant.Boxes
             else if (repeatTimesActionNode != null)
             {
                 int repeatCount = repeatTimesActionNode.Action.RepeatCount;
-                // In this verbatim format string, doubled braces produce literal braces, and the
-                // line breaks and leading spaces are part of the output.
-                return string.Format(@"{0}{1} ({2})
-        {0}{{
-        {3}
-        {0}}}
-        {4}", indentTxt, repeatTimesActionNode.Action.Name, repeatCount,
+                // In this format string, doubled braces produce literal braces.
+                return string.Format("{0}{1} ({2})\n{0}{{\n{3}\n{0}}}\n{4}", indentTxt, repeatTimesActionNode.Action.Name, repeatCount,
                                      DisplayTreeNode(repeatTimesActionNode.InsideBranch, indent + 4),
-                                     DisplayTreeNode(repeatTimesActionNode.OutsideBranch, indent + 4));
+                                     DisplayTreeNode(repeatTimesActionNode.OutsideBranch, indent));
             }
             else if (repeatUntilActionNode != null)
             {
@@ -88,23 +83,15 @@ namespace Radiant.Boxes
                 // Name.
                 var conditionRepr = repeatUntilActionNode.Action.Condition.CodeRepresentation;
 
-                return string.Format(@"{0}{1} ({2})
-        {0}{{
-        {3}
-        {0}}}
-        {4}", indentTxt, repeatUntilActionNode.Action.Name, conditionRepr,
+                return string.Format("{0}{1} ({2})\n{0}{{\n{3}\n{0}}}\n{4}", indentTxt, repeatUntilActionNode.Action.Name, conditionRepr,
                                      DisplayTreeNode(repeatUntilActionNode.InsideBranch, indent + 4),
-                                     DisplayTreeNode(repeatUntilActionNode.OutsideBranch, indent + 4));
+                                     DisplayTreeNode(repeatUntilActionNode.OutsideBranch, indent));
             }
             else if (ifActionNode != null)
             {
-                return string.Format(@"{0}{1} ({2})
-        {0}{{
-        {3}
-        {0}}}
-        {4}", indentTxt, ifActionNode.Action.Name, ifActionNode.Action.Condition.CodeRepresentation,
+                return string.Format("{0}{1} ({2})\n{0}{{\n{3}\n{0}}}\n{4}", indentTxt, ifActionNode.Action.Name, ifActionNode.Action.Condition.CodeRepresentation,
                                      DisplayTreeNode(ifActionNode.InsideBranch, indent + 4),
-                                     DisplayTreeNode(ifActionNode.OutsideBranch, indent + 4));
+                                     DisplayTreeNode(ifActionNode.OutsideBranch, indent));
             }
             else
                 return "Unknown ActionNode (" + node.Action.Name + ")";

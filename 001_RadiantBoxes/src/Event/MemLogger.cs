@@ -87,9 +87,9 @@ namespace Radiant.Boxes.Event
 
 
         /// <summary>
-        /// Returns the underlying list itself, not a copy.
+        /// A copy taken under the lock that guards writes, so another thread may log while it is read.
         /// </summary>
-        public IEnumerable<LogEntry> Log { get { return _log; } }
+        public IEnumerable<LogEntry> Log { get { lock (_locker) { return _log.ToArray(); } } }
 
         /// <summary>
         /// False by default, so nothing is recorded until it is enabled.
