@@ -78,7 +78,8 @@ public class ColorPicker : MonoBehaviour
 	
 	private void ColorPicker_OnCanvasClick(ref bool wasConsumed)
 	{
-		if (IsShowing)
+		// With dismissal off, a tap on the canvas leaves the picker and its queue of blocks alone.
+		if (IsShowing && AllowDismissal)
 		{
 			Hide();
 			wasConsumed = true;

@@ -43,6 +43,8 @@ public class DebugUIPanel : UIBehaviour
 	public void SetupDebug(OnStartToken startToken, SimulationController simulationController)
 	{
 		_simulationController = simulationController;
+		// Removed first, so a panel set up again for the next run still moves once a step.
+		simulationController.OnSimulationStepToken -= SimulationController_OnSimulatoionStep;
 		simulationController.OnSimulationStepToken += SimulationController_OnSimulatoionStep;
 
 		// The position is set before reparenting with worldPositionStays true, so the block keeps
@@ -139,6 +141,8 @@ public class DebugUIPanel : UIBehaviour
 
 	public void Enable()
 	{
+		// A hide still pending from Disable would take the container away again.
+		StopAllCoroutines();
 		_debugContainer.gameObject.SetActive(true);
 	}
 

@@ -192,8 +192,10 @@ public class GameController : MonoBehaviour
             return;
         }
 
-        // Subscribed on every start and never removed here; OnDestroy clears the event.
-        SimulationController.OnSimulationStepBoard += OnGameBoardChanged;
+        // Each step's board goes to the listeners of that moment. Removed first, so it is held once
+        // however often the level is played.
+        SimulationController.OnSimulationStepBoard -= SimulationStepBoard;
+        SimulationController.OnSimulationStepBoard += SimulationStepBoard;
 
         SimulationController.StartSimulation(tree, GameBoard, () =>
         {
@@ -254,6 +256,14 @@ public class GameController : MonoBehaviour
         }
         UIController.StartDebug(SimulationController);
         UIController.HideCodeView();
+    }
+
+    private static void SimulationStepBoard(BoxesGameBoard board)
+    {
+        if (OnGameBoardChanged != null)
+        {
+            OnGameBoardChanged(board);
+        }
     }
 
     public static void StopSimulation()

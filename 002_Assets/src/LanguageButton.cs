@@ -31,13 +31,15 @@ public class LanguageButton : MonoBehaviour
         _languageWindow.SelectLanguage(Language);
     }
 
+    // The window also updates buttons that are inactive and so have not started, with no _glow yet:
+    // the child is looked up here.
     public void HideGlow()
     {
-        _glow.SetActive(false);
+        transform.Find("Glow").gameObject.SetActive(false);
     }
 
     public void ShowGlow()
     {
-        _glow.SetActive(true);
+        transform.Find("Glow").gameObject.SetActive(true);
     }
 }

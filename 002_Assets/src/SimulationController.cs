@@ -145,7 +145,10 @@ public class SimulationController : MonoBehaviour
                 _currentToken.ExecutionEnds();
             }
             UserInterrupted = wasInterrupted;
-            _cameraController.StopPlayMode(); 
+            if (_cameraController)
+            {
+                _cameraController.StopPlayMode();
+            }
             var a = _onDoneCallback;
             if (a != null)
                 a();

@@ -55,8 +55,10 @@ public class TutorialHandTokenDragger : ATutorialHand
     // Callbakc when dragging starts
     Func<AToken, bool> startDragCallback = (t) =>
       {
-        // The taken token is no longer the hand's, so the pause below leaves it for the player
+        // The taken token is no longer the hand's: the pause below leaves it for the player, and the
+        // next spawn gives the hand a new token
         _hasInstancedNewToken = false;
+        _tutorialDraggedToken = null;
 
         // tutorial pause to continue tooltip user is using
         PauseTutorial();
@@ -76,7 +78,7 @@ public class TutorialHandTokenDragger : ATutorialHand
   }
   public void SpawnToken()
   {
-    // The token is created once and reused. Later spawns only reactivate it.
+    // The token is created once and reused until the player takes it. Later spawns only reactivate it.
     if (_tutorialDraggedToken == null)
     {
       _tutorialDraggedToken = GetTutorialToken();
@@ -151,7 +153,9 @@ public class TutorialHandTokenDragger : ATutorialHand
 
     if (State == TutorialState.Paused)
     {
-      if (!_userDraggedToken.BeingDragged)
+      // A pause from a token taken from the hand has no dragged token to wait for: that token is not
+      // in the pool searched below, so the tutorial stays paused until the program changes.
+      if (_userDraggedToken != null && !_userDraggedToken.BeingDragged)
       {
         PlayTutorial(DoneCallback);
       }

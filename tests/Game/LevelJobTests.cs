@@ -66,6 +66,23 @@ namespace Tests.Game
             Assert.False(Host.Find(Ui + "DebugUIPanel/DebugContainer").activeSelf);
             Assert.Null(Prefs()["LevelStars4"]);
             Assert.Equal(4, (int)Prefs()["UnlockedLevel"]);
+            // The debug pointer slid down the code column, not toward world x 0.
+            var content = Host.Find(Ui + "DebugUIPanel/DebugContainer/DebugCodeView/Content").transform;
+            Assert.Equal(content.position.x, content.Find("Pointer").position.x);
+        }
+
+        [Fact]
+        public void Played_twice_the_level_sends_each_steps_board_to_its_listeners_once()
+        {
+            int boards = 0;
+            Action<Radiant.Boxes.BoxesGameBoard> count = board => boards++;
+            GameController.OnGameBoardChanged += count;
+            const string PlayAndLose = "click " + PlayButton + "\nwait 6\n";
+            Play(4, "drag " + Box + "MoveWestSpawner " + Slot + "\ndrag " + Box + "MoveSouthSpawner " + Slot
+                + "/SimpleToken(Clone)/Placement\n" + PlayAndLose + PlayAndLose);
+
+            // The level's start, then each run: its MoveWest and MoveSouth steps and the reset.
+            Assert.Equal(1 + 2 * 3, boards);
         }
 
         [Fact]

@@ -68,6 +68,18 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void A_language_chosen_while_a_language_button_has_not_started_yet_moves_its_glow_too()
+        {
+            Run("wait 1", MapPrefs);
+            // The window was never opened, so its buttons are inactive and have not started.
+            Host.Find("Canvas/LanguageWindow").GetComponent<LanguageWindow>().SelectLanguage(Language.ICELANDIC);
+
+            Assert.False(Host.Find("Canvas/LanguageWindow/Window/EnglishButton/Glow").activeSelf);
+            Assert.True(Host.Find("Canvas/LanguageWindow/Window/IcelandicButton/Glow").activeSelf);
+            Assert.Equal("is", (string)Prefs()["Language"]);
+        }
+
+        [Fact]
         public void The_parental_lock_refuses_a_short_hold_and_a_full_hold_opens_the_parents_window()
         {
             var output = Run("wait 1\nclick Canvas/SettingsMenu/SettingsButton\nclick " + Layout + "ParentsButton\nwait 0.5\n"

@@ -72,9 +72,11 @@ namespace Tests.Game
         [Fact]
         public void On_level_1_a_block_taken_from_the_lessons_hand_goes_into_the_program_and_the_lesson_moves_on()
         {
-            HostRun.PlayLevel(_save, 1, "click Canvas/TutorialManager/HeroTutorial\nwait 1\ndrag Canvas/TutorialManager/"
+            var output = HostRun.PlayLevel(_save, 1, "click Canvas/TutorialManager/HeroTutorial\nwait 1\ndrag Canvas/TutorialManager/"
                 + "TokenDraggerHand/TutorialTokenDragger/pointer/SimpleToken(Clone) " + Chain + "\nwait 1");
 
+            // The lesson, paused by the take, waits for no dragged block of the pool.
+            Assert.DoesNotContain("Exception", output);
             Assert.Equal(ActionType.MoveWest, Assert.Single(Host.Find(Chain).GetComponentsInChildren<SimpleToken>()).TokenType);
             Assert.True(Host.Find("Canvas/TutorialManager/PlayButtonHand").activeSelf);
         }
