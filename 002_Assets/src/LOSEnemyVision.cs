@@ -184,6 +184,7 @@ public class LOSEnemyVision : MonoBehaviour
         if (updatedBoard.Equals(GameController.GameBoard))
         {
             _visionLength = tilesCovered.Count;
+            _visionObscured = IsVisionObscured(tilesCovered, updatedBoard);
             ResizeVision(true);
         }
         else if (_visionLength != tilesCovered.Count)

@@ -137,6 +137,8 @@ public class LevelEditorSavePanel : MonoBehaviour
             inputField.text = _toolBoxSetup[actionType].ToString();
             togglebutton.onValueChanged.AddListener(delegateCallback(actionType));
         }
+        // The template was only copied from, so it leaves the scene.
+        Destroy(templateItem);
     }
 
     public void SetOptimalTokenCount(string input)

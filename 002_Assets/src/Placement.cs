@@ -212,12 +212,12 @@ public class Placement : UIBehaviour, IPlacement {
             StartCoroutine(Utils.Wait(INDICATE_EMPTY_FLASH_DURATION, () =>
                 {
                 _isIndicatingEmpty = false;
+                image.sprite = oldPlacementImage;
 
-                // If a block arrived during the flash, the indicator image is kept.
+                // If a block arrived during the flash, the height it set is kept.
                 if(TokenInPlacement == null)
                 {
                     TargetHeight = DEFAULT_HEIGHT_FOR_ALWAYS_OPEN;
-                    image.sprite = oldPlacementImage;
                 }
             }));
         }

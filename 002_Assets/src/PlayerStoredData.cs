@@ -109,27 +109,27 @@ public static class PlayerStoredData
     }
 
     /// <summary>
-    /// Parsed with the current culture; a value written under a culture with a comma decimal
-    /// separator can fail or misread if the culture changes.
+    /// Written and parsed with the invariant culture, so a change of the device's culture reads the
+    /// same value back.
     /// </summary>
     public static double GetTimeSpent(int levelNum)
     {
-        return double.Parse(PlayerPrefs.GetString("TimeSpent" + levelNum, "0"));
+        return double.Parse(PlayerPrefs.GetString("TimeSpent" + levelNum, "0"), CultureInfo.InvariantCulture);
     }
     public static void SetTimeSpent(int levelNum, double timeSpent)
     {
         // G17 keeps enough digits for the double to round-trip exactly.
-        PlayerPrefs.SetString("TimeSpent" + levelNum, timeSpent.ToString("G17"));
+        PlayerPrefs.SetString("TimeSpent" + levelNum, timeSpent.ToString("G17", CultureInfo.InvariantCulture));
         PlayerPrefs.Save();
     }
 
     internal static double GetThreeStarsTimeSpent(int levelNum)
     {
-        return double.Parse(PlayerPrefs.GetString("TimeSpent3Stars" + levelNum, "0"));
+        return double.Parse(PlayerPrefs.GetString("TimeSpent3Stars" + levelNum, "0"), CultureInfo.InvariantCulture);
     }
     internal static void SetThreeStarsTimeSpent(int levelNum, double timeSpent)
     {
-        PlayerPrefs.SetString("TimeSpent3Stars" + levelNum, timeSpent.ToString("G17"));
+        PlayerPrefs.SetString("TimeSpent3Stars" + levelNum, timeSpent.ToString("G17", CultureInfo.InvariantCulture));
         PlayerPrefs.Save();
     }
 

@@ -71,6 +71,8 @@ public class TrashBin : MonoBehaviour
 
 	public void ShowTrashBin()
 	{
+		// A hide still pending from HideTrashBin would disable the parts shown here.
+		StopAllCoroutines();
 		// The chained assignment sets Shown and all three image enables to true.
 		Shown = _binLid.enabled = _binBase.enabled = _trashbinBackground.enabled = true;
 		_binBase.gameObject.SetActive(true);

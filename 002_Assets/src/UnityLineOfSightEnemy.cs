@@ -183,8 +183,8 @@ public class UnityLineOfSightEnemy : UnityEnemy<LineOfSightEnemy>
     }
 
     /// <summary>
-    /// Maps push direction relative to facing to a move animation; Up and Down pushes give the same
-    /// result. Throws for any other direction.
+    /// Maps push direction relative to facing to a move animation; a Down push mirrors an Up push,
+    /// as Left mirrors Right. Throws for any other direction.
     /// </summary>
     private AnimationType GetAnimationInfo(Direction pushedFormDirection, Direction FacingDirection)
     {
@@ -208,13 +208,13 @@ public class UnityLineOfSightEnemy : UnityEnemy<LineOfSightEnemy>
                 switch (FacingDirection)
                 {
                     case Direction.Up:
-                        return AnimationType.MoveForward;
-                    case Direction.Down:
                         return AnimationType.MoveBackward;
+                    case Direction.Down:
+                        return AnimationType.MoveForward;
                     case Direction.Right:
-                        return AnimationType.MoveRight;
-                    case Direction.Left:
                         return AnimationType.MoveLeft;
+                    case Direction.Left:
+                        return AnimationType.MoveRight;
                 }
                 break;
             case Direction.Right:

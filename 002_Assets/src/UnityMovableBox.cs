@@ -16,6 +16,8 @@ public class UnityMovableBox : AMovableObject<MovableBox> {
     /// </summary>
     private static Material _current_material;
 
+    private Coroutine _physicsWait;
+
     [Serializable]
     public struct EnvironmentTexture {
         public EnvironmentType Environment;
@@ -48,14 +50,15 @@ public class UnityMovableBox : AMovableObject<MovableBox> {
     private void MoveToLocation(Location location, float time) {
         var rb = GetComponentInChildren<Rigidbody>();
         // Physics is held off during the tween so the rigidbody does not fight iTween, and is
-        // re-enabled once the move time has elapsed.
+        // re-enabled once the move time has elapsed; an earlier move's wait no longer counts.
         rb.isKinematic = true;
         var targetTile = UnityBoard.AllTiles[location];
         transform.SetParent(targetTile.transform);
         // Stop any running tween first so a new move does not blend with one still in progress.
         iTween.Stop(gameObject);
         iTween.MoveTo(gameObject, iTween.Hash("position", targetTile.transform.position, "time", time, "islocal", false, "easetype", iTween.EaseType.easeInOutCubic));
-		StartCoroutine(Utils.Wait(time, () => rb.isKinematic = false));
+        if (_physicsWait != null) StopCoroutine(_physicsWait);
+		_physicsWait = StartCoroutine(Utils.Wait(time, () => rb.isKinematic = false));
     }
 
     public override void Setup(MovableBox boardObject)

@@ -59,6 +59,11 @@ namespace UnityEngine
             return co;
         }
 
+        public void StopCoroutine(Coroutine routine)
+        {
+            routine.Done = true;
+        }
+
         public void StopAllCoroutines()
         {
             foreach (var co in Engine.Coroutines)

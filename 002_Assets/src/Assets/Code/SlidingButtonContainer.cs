@@ -30,6 +30,7 @@ namespace Assets.Code
 			{
 				_transparencyPanel = GameObject.FindWithTag("Canvas").transform.Find("TransparencyPanel");
 				_panelTrigger = new EventTrigger.Entry();
+				_panelTrigger.eventID = EventTriggerType.PointerClick;
 				_panelTrigger.callback = new EventTrigger.TriggerEvent();
 				_panelTrigger.callback.AddListener((_) =>
 				{
