@@ -57,7 +57,10 @@ public class UnityMovableBox : AMovableObject<MovableBox> {
         // Stop any running tween first so a new move does not blend with one still in progress.
         iTween.Stop(gameObject);
         iTween.MoveTo(gameObject, iTween.Hash("position", targetTile.transform.position, "time", time, "islocal", false, "easetype", iTween.EaseType.easeInOutCubic));
-        if (_physicsWait != null) StopCoroutine(_physicsWait);
+        if (_physicsWait != null)
+        {
+            StopCoroutine(_physicsWait);
+        }
 		_physicsWait = StartCoroutine(Utils.Wait(time, () => rb.isKinematic = false));
     }
 
