@@ -152,7 +152,7 @@ namespace Radiant.Boxes
         /// <summary>
         /// One shared instance with a null root and an empty map.
         /// </summary>
-        public static readonly BoxesActionTree<TToken> Emtpy = new BoxesActionTree<TToken>(null, null);
+        public static readonly BoxesActionTree<TToken> Empty = new BoxesActionTree<TToken>(null, null);
 
         public BoxesActionTree(IActionTreeNode<BoxesGameBoard, ABoxesAction> root,
                                Dictionary<ABoxesAction, TToken> actionToTokenMap = null)

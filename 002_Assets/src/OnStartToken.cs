@@ -70,7 +70,7 @@ public class OnStartToken : SimpleToken
             return new BoxesActionTree<AToken>(node, actionMaping);
         } else {
             // An empty chain gives the shared empty tree rather than null.
-            return BoxesActionTree<AToken>.Emtpy;
+            return BoxesActionTree<AToken>.Empty;
         }
     }
 

@@ -193,7 +193,7 @@ public class TwoBranchToken : AToken, IConditionalToken
     // mapped back to it.
     if( TokenType == ActionType.If )
     {
-      var ifNode = ActionFactory.MakeifNode(Condition, insideBranchNode, OutsideBranchNode);
+      var ifNode = ActionFactory.MakeIfNode(Condition, insideBranchNode, OutsideBranchNode);
       registerTokenCallback(ifNode.Action, this);
       return ifNode;
     }

@@ -16,7 +16,7 @@ namespace Radiant.Boxes.Action
             return new SimpleActionNode<BoxesGameBoard, SimpleAction, ABoxesAction>(new MoveAction(type), next);
         }
 
-        public static TwoBranchNode<BoxesGameBoard, IfAction, ABoxesAction> MakeifNode(
+        public static TwoBranchNode<BoxesGameBoard, IfAction, ABoxesAction> MakeIfNode(
             BoxesConditional condition, IActionTreeNode<BoxesGameBoard, ABoxesAction> inside,
             IActionTreeNode<BoxesGameBoard, ABoxesAction> outside)
         {

@@ -95,7 +95,7 @@ namespace Radiant.Boxes.Parser
                     var inside = ParseSequence(tokens, ref position);
                     Expect(tokens, ref position, "}");
                     var outside = ParseSequence(tokens, ref position);
-                    if (type == ActionType.If) return ActionFactory.MakeifNode(ParseCondition(argument), inside, outside);
+                    if (type == ActionType.If) return ActionFactory.MakeIfNode(ParseCondition(argument), inside, outside);
                     if (type == ActionType.RepeatUntil) return ActionFactory.MakeRepeatUntilNode(ParseCondition(argument), inside, outside);
                     int count;
                     if (!int.TryParse(argument, out count))

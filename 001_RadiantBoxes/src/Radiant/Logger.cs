@@ -158,8 +158,7 @@ namespace Radiant
             }
             else if (value is IEnumerable)
             {
-                var collection = value as IEnumerable;
-                parsed = ExtractList(collection);
+                parsed = ExtractList(value as IEnumerable);
                 return true;
             }
             return false;
