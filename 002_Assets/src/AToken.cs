@@ -282,7 +282,7 @@ public abstract class AToken :
             Parent.OnChildDetach(detachedToken, depth + 1);
     }
 
-    public virtual void DropedIntoPlace(IPlacement placement)
+    public virtual void DroppedIntoPlace(IPlacement placement)
     {
         if (InteractionType != TokenInteractionType.Preassembled)
         {
@@ -506,7 +506,7 @@ public abstract class AToken :
         // the result.
         if (UIController.CodeCanvas.position.x > eventData.position.x)
         {
-            UIController.TrashBin.PlayTrashShound();
+            UIController.TrashBin.PlayTrashSound();
             DeactivateAndReset();
 
             if (_closestPlacement != null)

@@ -99,8 +99,8 @@ public sealed class BalloonPatch : UnityBoardObject
 
     private void CheckIfOccupied(BoxesGameBoard board)
     {
-        var boardHasAnObjectOnBaloonPatchTile = board.BoardObjects.Contains(board.VictoryLocation);
-        if (boardHasAnObjectOnBaloonPatchTile)
+        var boardHasAnObjectOnBalloonPatchTile = board.BoardObjects.Contains(board.VictoryLocation);
+        if (boardHasAnObjectOnBalloonPatchTile)
         {
             SetElevation(ELEVATION_HEIGHT_ABOVE_OBJECT);
         }

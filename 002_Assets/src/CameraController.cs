@@ -97,7 +97,7 @@ public class CameraController : MonoBehaviour
     /// Must run after UnityBoard has built its tiles, since it reads the tile at (width / 2, 0) to
     /// find the board center.
     /// </summary>
-    public void SetupBoardSize(int height, int width, Vector3 heroPostion)
+    public void SetupBoardSize(int height, int width, Vector3 heroPosition)
     {
         Location center = new Location(width / 2, 0);
         var centerWorldPosition = UnityBoard.AllTiles[center].transform.position;
@@ -135,7 +135,7 @@ public class CameraController : MonoBehaviour
 
         // The rig moves onto the hero first, so the camera's localPosition below is already
         // relative to the hero.
-        transform.position = _resetPoint = heroPostion;
+        transform.position = _resetPoint = heroPosition;
 
         //pure magic - documentation is unclear and visualising vectors was too time consuming
         Vector3 cameraTemp = Camera.transform.position;

@@ -59,7 +59,7 @@ public class ColorPicker : MonoBehaviour
 
 	private void Start()
 	{
-		Func<ColorButton, UnityEngine.Events.UnityAction> f = button => (() => ColorPalletClicked(button));
+		Func<ColorButton, UnityEngine.Events.UnityAction> f = button => (() => ColorPaletteClicked(button));
 
 		foreach (var button in ColorButtons.Select(i => i.Value))
 		{
@@ -96,10 +96,10 @@ public class ColorPicker : MonoBehaviour
 		if (!AllowDismissal) return;
 
 		//Allow the player to dismiss this panel any time by clicking something 
-		var dissmisableTokens = new List<AToken>();
+		var dismissableTokens = new List<AToken>();
 		foreach (var token in TokenPoolManager.AllTokens)
 		{
-			dissmisableTokens.Add(token);
+			dismissableTokens.Add(token);
 
 			// Each block's interaction check is replaced so that touching any block first hides
 			// the picker and then restores the default check on every block changed here.
@@ -108,8 +108,8 @@ public class ColorPicker : MonoBehaviour
 				//Pretend like the token will be used first
 				Hide();
 
-				foreach (var dissmisableToken in dissmisableTokens)
-					dissmisableToken.AllowInteractionRecursive(AToken.AllowInteractionFunc);
+				foreach (var dismissableToken in dismissableTokens)
+					dismissableToken.AllowInteractionRecursive(AToken.AllowInteractionFunc);
 
 				return true;
 			});
@@ -158,9 +158,9 @@ public class ColorPicker : MonoBehaviour
 	{
 		_tokensMissingColorCondition.Clear();
 
-		foreach (var tokenMissingConditon in tokensMissingColorCondition)
+		foreach (var tokenMissingCondition in tokensMissingColorCondition)
 		{
-			_tokensMissingColorCondition.Enqueue(tokenMissingConditon);
+			_tokensMissingColorCondition.Enqueue(tokenMissingCondition);
 		}
 
 		NextConditionLessToken();
@@ -171,7 +171,7 @@ public class ColorPicker : MonoBehaviour
 		if (!IsShowing)
 			return;
 
-		// Hide also drops the queued blocks, while HidePicker keeps them. ColorPalletClicked
+		// Hide also drops the queued blocks, while HidePicker keeps them. ColorPaletteClicked
 		// relies on that to keep walking the queue.
 		_tokensMissingColorCondition.Clear();
 
@@ -191,11 +191,11 @@ public class ColorPicker : MonoBehaviour
 		SelectedToken = null;
 	}
 
-	private void ColorPalletClicked(ColorButton pallet)
+	private void ColorPaletteClicked(ColorButton palette)
 	{
 		if (SelectedToken != null)
 		{
-			SelectedToken.ConditionType = pallet.conditionType;
+			SelectedToken.ConditionType = palette.conditionType;
 
 			// Once the last queued block has its colour the picker closes. Otherwise the next
 			// block is shown and given the glow.

@@ -44,8 +44,8 @@ public class DebugUIPanel : UIBehaviour
 	{
 		_simulationController = simulationController;
 		// Removed first, so a panel set up again for the next run still moves once a step.
-		simulationController.OnSimulationStepToken -= SimulationController_OnSimulatoionStep;
-		simulationController.OnSimulationStepToken += SimulationController_OnSimulatoionStep;
+		simulationController.OnSimulationStepToken -= SimulationController_OnSimulationStep;
+		simulationController.OnSimulationStepToken += SimulationController_OnSimulationStep;
 
 		// The position is set before reparenting with worldPositionStays true, so the block keeps
 		// its world position under the code area.
@@ -86,7 +86,7 @@ public class DebugUIPanel : UIBehaviour
 		SetDebugPointerAt(startToken);
 	}
 
-	private void SimulationController_OnSimulatoionStep(AToken newCurrentToken)
+	private void SimulationController_OnSimulationStep(AToken newCurrentToken)
 	{
 		SetDebugPointerAt(newCurrentToken);
 	}
@@ -146,7 +146,7 @@ public class DebugUIPanel : UIBehaviour
 		_debugContainer.gameObject.SetActive(true);
 	}
 
-	internal void StopDebuging()
+	internal void StopDebugging()
 	{
 		Disable();
 

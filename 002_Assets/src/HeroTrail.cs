@@ -16,7 +16,7 @@ public class HeroTrail : UnityBoardObject<SimpleBoardObject>
 
     private bool _isColoredTile;
 
-    public bool IsAboutToBeDestroied { get; set; }
+    public bool IsAboutToBeDestroyed { get; set; }
     
     public override void Setup(SimpleBoardObject boardObject)
     {
@@ -40,7 +40,7 @@ public class HeroTrail : UnityBoardObject<SimpleBoardObject>
     /// </summary>
     public void ShrinkAndDestroy()
     {
-        if (IsAboutToBeDestroied)
+        if (IsAboutToBeDestroyed)
         {
             return;
         }
@@ -53,7 +53,7 @@ public class HeroTrail : UnityBoardObject<SimpleBoardObject>
         {
             iTween.ScaleTo(WhiteTileTrail, Vector3.zero, TRAIL_SCALE_TIME);
             Destroy(gameObject, TRAIL_SCALE_TIME);
-            IsAboutToBeDestroied = true;
+            IsAboutToBeDestroyed = true;
         }
     }
 }

@@ -40,7 +40,7 @@ public class LevelEditorBoardSziePicker : MonoBehaviour
            });
         widthSlider.onValueChanged.AddListener(f =>
            {
-               _controller.SetBoardWidgth(f);
+               _controller.SetBoardWidth(f);
            });
     }
 
@@ -80,7 +80,7 @@ public class LevelEditorBoardSziePicker : MonoBehaviour
         });
         widthSlider.onValueChanged.AddListener(f =>
         {
-            _controller.SetBoardWidgth(f);
+            _controller.SetBoardWidth(f);
         });
     }
 }

@@ -170,9 +170,9 @@ public class LevelEditorController : MonoBehaviour
 
     private IEnumerator LoadTools()
     {
-        GameObject seperator = Instantiate(SeparatorPrefab);
-        seperator.transform.SetParent(manipulatorPanel.transform);
-        seperator.GetComponentInChildren<Text>().text = "Tiles:";
+        GameObject separator = Instantiate(SeparatorPrefab);
+        separator.transform.SetParent(manipulatorPanel.transform);
+        separator.GetComponentInChildren<Text>().text = "Tiles:";
 
         // Yielding a frame per entry spreads the instantiation of tool buttons across frames.
         yield return null;
@@ -181,7 +181,7 @@ public class LevelEditorController : MonoBehaviour
         {
             // Obstructed tiles are never offered as a paint tool.
             if (tileType == TileType.Obstructed) continue;
-            if (PrefabRegistry.ExsitsPrefab(tileType))
+            if (PrefabRegistry.ExistsPrefab(tileType))
             {
                 TileManipulator manipulator = Instantiate(TileManipulatorPrefab);
 
@@ -198,15 +198,15 @@ public class LevelEditorController : MonoBehaviour
             yield return null;
         }
 
-        seperator = Instantiate(SeparatorPrefab);
-        seperator.transform.SetParent(manipulatorPanel.transform);
-        seperator.GetComponentInChildren<Text>().text = "Board Objects:";
+        separator = Instantiate(SeparatorPrefab);
+        separator.transform.SetParent(manipulatorPanel.transform);
+        separator.GetComponentInChildren<Text>().text = "Board Objects:";
 
         foreach (BoardObjectType boardObjType in Utils.EnumValues<BoardObjectType>())
         {
             // None is kept even without a prefab so the designer has a tool that removes a board
             // object.
-            if (PrefabRegistry.ExsitsPrefab(boardObjType) || boardObjType == BoardObjectType.None)
+            if (PrefabRegistry.ExistsPrefab(boardObjType) || boardObjType == BoardObjectType.None)
             {
                 if (boardObjType == BoardObjectType.LineOfSightEnemy)
                 {
@@ -350,9 +350,9 @@ public class LevelEditorController : MonoBehaviour
     {
         _sizePicker.DisplaySize(Width, Height);
         // Trails from earlier play are removed so they do not linger over the redrawn board.
-        foreach (var heroTrial in FindObjectsOfType<HeroTrail>())
+        foreach (var heroTrail in FindObjectsOfType<HeroTrail>())
         {
-            Destroy(heroTrial.gameObject);
+            Destroy(heroTrail.gameObject);
         }
 
         UnityBoard.MapOntoUnityBoard(state);
@@ -365,7 +365,7 @@ public class LevelEditorController : MonoBehaviour
         CurrentBoard = new BoxesGameBoard(Width, (int)height, false, false, CurrentBoard.VictoryLocation, CurrentBoard.BoardObjects, CurrentBoard.Tiles);   
     }
 
-    public void SetBoardWidgth(float width)
+    public void SetBoardWidth(float width)
     {
         CurrentBoard = new BoxesGameBoard((int)width, Height, false, false, CurrentBoard.VictoryLocation, CurrentBoard.BoardObjects, CurrentBoard.Tiles);    
     }

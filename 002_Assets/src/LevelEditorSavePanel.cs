@@ -66,7 +66,7 @@ public class LevelEditorSavePanel : MonoBehaviour
         {
             WarningText.text = string.Empty;
         }
-        UpdateJsonOuptput();
+        UpdateJsonOutput();
     }
 
     private void MakeToolboxList(Dictionary<ActionType, int> selected)
@@ -88,7 +88,7 @@ public class LevelEditorSavePanel : MonoBehaviour
             return isTogglePressed =>
             {
                 _activeActions[actionType] = isTogglePressed;
-                UpdateJsonOuptput();
+                UpdateJsonOutput();
             };
         }
 
@@ -106,7 +106,7 @@ public class LevelEditorSavePanel : MonoBehaviour
                     // as -1, the value meaning no limit.
                     _toolBoxSetup[actionType] = -1; // this means infinite number of actions
                 }
-                UpdateJsonOuptput();
+                UpdateJsonOutput();
             };
         }
 
@@ -148,7 +148,7 @@ public class LevelEditorSavePanel : MonoBehaviour
         if (int.TryParse(input, out result))
         {
             OptimalTokenCount = result;
-            UpdateJsonOuptput();
+            UpdateJsonOutput();
         }
     }
 
@@ -158,11 +158,11 @@ public class LevelEditorSavePanel : MonoBehaviour
         if (int.TryParse(input, out result))
         {
             SubOptimalTokenCount = result;
-            UpdateJsonOuptput();
+            UpdateJsonOutput();
         }
     }
 
-    private void UpdateJsonOuptput()
+    private void UpdateJsonOutput()
     {
         OutputJsonContent.text = JsonConvert.SerializeObject(CreateLevelInfo(), Formatting.Indented);
     }

@@ -255,7 +255,7 @@ public abstract class AMovableObject<TBoardObject> : UnityBoardObject<TBoardObje
             balloonPatch.ObjectMovingUnderPatch(this);
         }
 
-        var collidedObject = tile.OccupingBoardObject();
+        var collidedObject = tile.OccupyingBoardObject();
         if (collidedObject)
         {
             if (collidedObject.IsMovable)

@@ -64,10 +64,10 @@ public class OnStartToken : SimpleToken
         if(firstToken != null){
             // Keys are compared by reference, so two actions that compare equal in value still map
             // to their own blocks.
-            Dictionary<ABoxesAction, AToken> actionMaping = new Dictionary<ABoxesAction, AToken>(RefComperer.Instance);
-            IActionTreeNode<BoxesGameBoard, ABoxesAction> node = firstToken.GetActionTreeNode((action, token) => actionMaping.Add(action, token));
+            Dictionary<ABoxesAction, AToken> actionMapping = new Dictionary<ABoxesAction, AToken>(RefComperer.Instance);
+            IActionTreeNode<BoxesGameBoard, ABoxesAction> node = firstToken.GetActionTreeNode((action, token) => actionMapping.Add(action, token));
 
-            return new BoxesActionTree<AToken>(node, actionMaping);
+            return new BoxesActionTree<AToken>(node, actionMapping);
         } else {
             // An empty chain gives the shared empty tree rather than null.
             return BoxesActionTree<AToken>.Empty;

@@ -99,7 +99,7 @@ public class Placement : UIBehaviour, IPlacement {
 			TokenInPlacement = tokenToAttach;
 			tokenToAttach.transform.SetParent(RectTransform);
 			
-			tokenToAttach.DropedIntoPlace(this);
+			tokenToAttach.DroppedIntoPlace(this);
 		}
 	}
 	

@@ -16,7 +16,7 @@ public static class PrefabRegistry
         s_prefabs[key] = prefab;
     }
 
-    public static bool ExsitsPrefab<TKey>(TKey key)
+    public static bool ExistsPrefab<TKey>(TKey key)
     {
         return s_prefabs.ContainsKey(key);
     }

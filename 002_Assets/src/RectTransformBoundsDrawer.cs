@@ -35,7 +35,7 @@ public class RectTransformBoundsDrawer : MonoBehaviour
 	/// </summary>
 	void Update(){
 
-		CalcPositons ();
+		CalcPositions ();
 		DrawBox ();
 	}
 	
@@ -43,7 +43,7 @@ public class RectTransformBoundsDrawer : MonoBehaviour
 
 	#region Private Methods
 
-	void CalcPositons(){
+	void CalcPositions(){
 
 		// Bounds cover this rect and its children in this transform's local space; the corners are
 		// converted to world space below.

@@ -73,7 +73,7 @@ public class SceneManager : MonoBehaviour
         SoundManager.PlaySong(SoundManager.Song.MENU);
         Instance.LoadMainMenuImplementation();
     }
-    public static void LoadStoryBegining()
+    public static void LoadStoryBeginning()
     {
         Instance.LoadStoryBeginningImplementation();
     }

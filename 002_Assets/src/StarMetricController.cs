@@ -58,9 +58,9 @@ public class StarMetricController : MonoBehaviour {
 		var tokenCount = UIController.OnStartToken.GetAllChildTokens().Count();
 		var floatingText = Instantiate(FloatingTextPrefab);
 		floatingText.StartFloating(tokenCount - _lastTokenCount);
-        var rectTransForm = floatingText.transform;
-		rectTransForm.SetParent(transform, false);
-		rectTransForm.position = TokenCountText.transform.position;
+        var floatingTextTransform = floatingText.transform;
+		floatingTextTransform.SetParent(transform, false);
+		floatingTextTransform.position = TokenCountText.transform.position;
 		_lastTokenCount = tokenCount;
 		UpdateTokenCountGraphics();
 	}

@@ -68,7 +68,7 @@ public class Tile : MonoBehaviour, IPrefabInitializer<TileType> {
     public void SpawnTrail() {
         var heroTrail = this.GetComponentInChildren<HeroTrail>();
         // A trail that is shrinking away does not count, so a fresh one is spawned in its place.
-        if (heroTrail != null && !heroTrail.IsAboutToBeDestroied) {
+        if (heroTrail != null && !heroTrail.IsAboutToBeDestroyed) {
             return;
         }
         var boardObject = PlaceBoardObject(BoardFactory.PlayerTrail);
@@ -85,7 +85,7 @@ public class Tile : MonoBehaviour, IPrefabInitializer<TileType> {
         return newControlled;
     }
 
-    public UnityBoardObject OccupingBoardObject() {
+    public UnityBoardObject OccupyingBoardObject() {
         // Trails and the victory marker share a tile with its occupant, so they are skipped when
         // finding what stands on it.
         return GetComponentsInChildren<UnityBoardObject>().FirstOrDefault(i => i.Type != BoardObjectType.PlayerTrail && i.Type != BoardObjectType.Victory);

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 public class TrashBin : MonoBehaviour
 {
 	const float FADE_TIME = .2f;
-	const float LID_ROATION_SPEED = .2f;
+	const float LID_ROTATION_SPEED = .2f;
 
 	readonly Vector3 _binLidOpenDegree = new Vector3(0, 0, 25);
 	private Image _binLid;
@@ -46,7 +46,7 @@ public class TrashBin : MonoBehaviour
 
 
 
-	public void PlayTrashShound(){
+	public void PlayTrashSound(){
         trashSound.Play();
     }
 
@@ -55,7 +55,7 @@ public class TrashBin : MonoBehaviour
 		// The IsOpen checks keep repeated calls from restarting the lid rotation tween.
 		if (!IsOpen)
 		{
-			iTween.RotateTo(_binLid.gameObject, _binLidOpenDegree, LID_ROATION_SPEED);
+			iTween.RotateTo(_binLid.gameObject, _binLidOpenDegree, LID_ROTATION_SPEED);
 			IsOpen = true;
 		}
 	}
@@ -64,7 +64,7 @@ public class TrashBin : MonoBehaviour
 	{
 		if (IsOpen)
 		{
-			iTween.RotateTo(_binLid.gameObject, Vector3.zero, LID_ROATION_SPEED);
+			iTween.RotateTo(_binLid.gameObject, Vector3.zero, LID_ROTATION_SPEED);
 			IsOpen = false;
 		}
 	}
@@ -77,7 +77,7 @@ public class TrashBin : MonoBehaviour
 		Shown = _binLid.enabled = _binBase.enabled = _trashbinBackground.enabled = true;
 		_binBase.gameObject.SetActive(true);
 
-		iTween.ScaleTo(_bin.gameObject,Vector3.one,LID_ROATION_SPEED);
+		iTween.ScaleTo(_bin.gameObject,Vector3.one,LID_ROTATION_SPEED);
 		_trashbinBackground.CrossFadeAlpha(1, FADE_TIME, false);
 	}
 
@@ -87,7 +87,7 @@ public class TrashBin : MonoBehaviour
 		Shown = false;
 
 		_trashbinBackground.CrossFadeAlpha(0, FADE_TIME, false);
-		iTween.ScaleTo(_bin.gameObject,iTween.Hash("scale", new Vector3(0.7f, 0.7f), "time", LID_ROATION_SPEED, "easetype", iTween.EaseType.spring) );
+		iTween.ScaleTo(_bin.gameObject,iTween.Hash("scale", new Vector3(0.7f, 0.7f), "time", LID_ROTATION_SPEED, "easetype", iTween.EaseType.spring) );
 
 		// The parts are disabled after 0.1 s, before the 0.2 s scale and fade finish, so the
 		// shrink is only partly visible.

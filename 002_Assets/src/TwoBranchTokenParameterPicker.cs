@@ -106,12 +106,12 @@ public class TwoBranchTokenParameterPicker : MonoBehaviour, IPointerClickHandler
 
       _clockwiseGlow.enabled = _counterClockwiseGlow.enabled = true;
 
-      var gb_sprite = GetBackgroundSprite(_parent.ConditionType);
+      var backgroundSprite = GetBackgroundSprite(_parent.ConditionType);
       // FirstOrDefault returns null when no sprite matches this colour and environment, so the
       // background keeps its previous sprite.
-      if(gb_sprite != null)
+      if(backgroundSprite != null)
       {
-        _glowBackground.sprite = gb_sprite;
+        _glowBackground.sprite = backgroundSprite;
         _glowBackground.enabled = true;
       }
 

@@ -192,14 +192,14 @@ public class UIController : MonoBehaviour
 
     public static void ShowThreeStarSlideIn()
     {
-        Instance.ShowThreeStarSildeInInternal();
+        Instance.ShowThreeStarSlideInInternal();
     }
 
     /// <summary>
     /// The slide-in is never shown on a tutorial level or on the level of a forced tutorial; in
     /// those cases its container is simply destroyed.
     /// </summary>
-    private void ShowThreeStarSildeInInternal()
+    private void ShowThreeStarSlideInInternal()
     {
         //Don't show tutorials..
         if (!TutorialLevelIds.Contains(LevelManager.CurrentLevelId))
@@ -285,7 +285,7 @@ public class UIController : MonoBehaviour
         _settingsButtonAnimator.SetBool("OnScreen", true);
         DebugPanel.Disable();
         ShowPlayButton();
-        DebugPanel.StopDebuging();
+        DebugPanel.StopDebugging();
         _canvasTouchInput.SetActive(true);
     }
 
@@ -368,7 +368,7 @@ public class UIController : MonoBehaviour
 
     public static void ShowResults(int numberOfStars, int optimalTokenCount, int levelNumber)
     {
-        DebugPanel.StopDebuging();
+        DebugPanel.StopDebugging();
         // The Show trigger is reset so that a trigger still pending cannot reopen the debug panel
         // right after Hide.
         _debugAnimator.ResetTrigger("Show");

@@ -149,7 +149,7 @@ public static class UnityBoard {
             }
             
             var boardObject = board.BoardObjects[location];
-            var unityBoardObject = tile.OccupingBoardObject();
+            var unityBoardObject = tile.OccupyingBoardObject();
             if(boardObject == null && unityBoardObject == null) {
                 continue;
             } else if (boardObject == null)

@@ -88,9 +88,9 @@ public class UnityHero : AMovableObject<BoxesHero>
     /// </summary>
     public void ScaleDown(float time)
     {
-        foreach (var colider in GetComponentsInChildren<BoxCollider>())
+        foreach (var boxCollider in GetComponentsInChildren<BoxCollider>())
         {
-            Destroy(colider);
+            Destroy(boxCollider);
         }
         Destroy(GetComponentInChildren<Rigidbody>());
         Destroy(GetComponent<UnityHero>());
@@ -181,9 +181,9 @@ public class UnityHero : AMovableObject<BoxesHero>
         // Without rigidbody and colliders the hero cannot touch anything more while dying.
         Destroy(GetComponentInChildren<Rigidbody>());
 
-        foreach (var colider in GetComponentsInChildren<BoxCollider>())
+        foreach (var boxCollider in GetComponentsInChildren<BoxCollider>())
         {
-            Destroy(colider);
+            Destroy(boxCollider);
         }
 
         StartCoroutine(Utils.Wait(VICTORY_ANIMATION_LENGTH, () => iTween.ScaleTo(this.gameObject, Vector3.zero, 1f)));

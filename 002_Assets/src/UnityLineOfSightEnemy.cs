@@ -186,10 +186,10 @@ public class UnityLineOfSightEnemy : UnityEnemy<LineOfSightEnemy>
     /// Maps push direction relative to facing to a move animation; a Down push mirrors an Up push,
     /// as Left mirrors Right. Throws for any other direction.
     /// </summary>
-    private AnimationType GetAnimationInfo(Direction pushedFormDirection, Direction FacingDirection)
+    private AnimationType GetAnimationInfo(Direction pushDirection, Direction FacingDirection)
     {
 
-        switch (pushedFormDirection)
+        switch (pushDirection)
         {
             case Direction.Up:
                 switch (FacingDirection)
@@ -246,6 +246,6 @@ public class UnityLineOfSightEnemy : UnityEnemy<LineOfSightEnemy>
         }
         // Reached only for a push direction outside Up, Down, Left and Right, or a facing outside
         // them.
-        throw new ArgumentException("Direction was not defined.", "pushedFormDirection");
+        throw new ArgumentException("Direction was not defined.", "pushDirection");
     }
 }

@@ -45,8 +45,8 @@ namespace Tests.Game
         {
             PrefabRegistry.Register(TileType.WhiteTile, new GameObject("WhiteTile"));
 
-            Assert.True(PrefabRegistry.ExsitsPrefab(TileType.WhiteTile));
-            Assert.False(PrefabRegistry.ExsitsPrefab(BoardObjectType.None));
+            Assert.True(PrefabRegistry.ExistsPrefab(TileType.WhiteTile));
+            Assert.False(PrefabRegistry.ExistsPrefab(BoardObjectType.None));
         }
 
         [Fact]
