@@ -118,7 +118,7 @@ public class ColorPicker : MonoBehaviour
 
 	private void ShowOnlyPalettesOnBoard()
 	{
-		var board = GameController.GameBoard.Tiles;
+		var tiles = GameController.GameBoard.Tiles;
 
 		foreach (var colorButton in ColorButtons)
 		{
@@ -126,19 +126,19 @@ public class ColorPicker : MonoBehaviour
 			switch (colorButton.Key)
 			{
 				case ColorButtonType.Yellow:
-					show = board.Any(t => t.Value == TileType.YellowTile);
+					show = tiles.Any(t => t.Value == TileType.YellowTile);
 					break;
 
 				case ColorButtonType.Blue:
-					show = board.Any(t => t.Value == TileType.BlueTile);
+					show = tiles.Any(t => t.Value == TileType.BlueTile);
 					break;
 
 				case ColorButtonType.Red:
-					show = board.Any(t => t.Value == TileType.RedTile);
+					show = tiles.Any(t => t.Value == TileType.RedTile);
 					break;
 
 				case ColorButtonType.Green:
-					show = board.Any(t => t.Value == TileType.GreenTile);
+					show = tiles.Any(t => t.Value == TileType.GreenTile);
 					break;
 				default:
 					break;

@@ -34,7 +34,7 @@ public class LevelEditorSavePanel : MonoBehaviour
 
     private LevelEditorController _levelEditor;
 
-    private bool _hasLoadedBoardList;
+    private bool _hasMadeToolboxList;
 
     public int OptimalTokenCount { get; set; }
 
@@ -47,7 +47,7 @@ public class LevelEditorSavePanel : MonoBehaviour
     {
         _levelEditor = FindObjectOfType<LevelEditorController>();
 
-        if (!_hasLoadedBoardList)
+        if (!_hasMadeToolboxList)
         {
             FileName = string.Empty;
             MakeToolboxList(new Dictionary<ActionType, int>());
@@ -71,7 +71,7 @@ public class LevelEditorSavePanel : MonoBehaviour
 
     private void MakeToolboxList(Dictionary<ActionType, int> selected)
     {
-        _hasLoadedBoardList = true;
+        _hasMadeToolboxList = true;
         var templateItem = Instantiate(ToolboxOptionPrefab);
 
         while (ToolboxComponentPanel.transform.childCount > 0)

@@ -111,9 +111,9 @@ public class RepeatTutorialManager : ForcedTutorialManager
     UIController.ColorPicker.AllowDismissal = false;
     UIController.OnStartToken.AllowInteractionRecursive((token) => { return token.TokenType == ActionType.OnStart; });
 
-    foreach (var placements in TokenPoolManager.AllPlacements)
+    foreach (var placement in TokenPoolManager.AllPlacements)
     {
-      placements.AllowTokensToAttach = placements.IsAlwaysOpen && placements.TokenInPlacement == null;
+      placement.AllowTokensToAttach = placement.IsAlwaysOpen && placement.TokenInPlacement == null;
     }
 
     // SelectColor leaves the spawner buttons as the previous step set them.

@@ -64,12 +64,12 @@ public class SimpleToken : AToken
     /// </summary>
     public override IActionTreeNode<BoxesGameBoard, ABoxesAction> GetActionTreeNode (Action<ABoxesAction, AToken> registerTokenCallback)
     {
-        var innerToken = _placement.TokenInPlacement;
-        IActionTreeNode<BoxesGameBoard, ABoxesAction> innerNode = null;
-        if(innerToken != null){
-            innerNode = innerToken.GetActionTreeNode(registerTokenCallback);
+        var nextToken = _placement.TokenInPlacement;
+        IActionTreeNode<BoxesGameBoard, ABoxesAction> nextNode = null;
+        if(nextToken != null){
+            nextNode = nextToken.GetActionTreeNode(registerTokenCallback);
         }
-        var simpleNode = ActionFactory.MakeSimpleNode(this.TokenType, innerNode);
+        var simpleNode = ActionFactory.MakeSimpleNode(this.TokenType, nextNode);
         registerTokenCallback(simpleNode.Action, this);
         return simpleNode;
     }

@@ -149,9 +149,9 @@ public class SimulationController : MonoBehaviour
             {
                 _cameraController.StopPlayMode();
             }
-            var a = _onDoneCallback;
-            if (a != null)
-                a();
+            var doneCallback = _onDoneCallback;
+            if (doneCallback != null)
+                doneCallback();
             IsSimulating = false;
         }
     }

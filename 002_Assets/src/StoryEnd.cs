@@ -128,10 +128,10 @@ public class StoryEnd : MonoBehaviour
         // Resets the credits before scrolling so a second viewing starts from the top; the roll's
         // callback returns to the main menu.
         CreditsRoll.ResetCredits();
-        CreditsRoll.StartScroll(ChangeToLevelScene);
+        CreditsRoll.StartScroll(ChangeToMainMenu);
     }
 
-    public void ChangeToLevelScene()
+    public void ChangeToMainMenu()
     {
         SceneManager.LoadMainMenu();
     }

@@ -64,11 +64,11 @@ public class TokenPoolManager : MonoBehaviour
     /// </summary>
     public static T GetToken<T> (ActionType tokenType) where T : AToken
     {
-        AToken simpleToken = _allTokens.FirstOrDefault (t => !t.IsActive () && t.TokenType == tokenType);
-        if (simpleToken == null) {
-            simpleToken = GetNewToken (tokenType);
+        AToken token = _allTokens.FirstOrDefault (t => !t.IsActive () && t.TokenType == tokenType);
+        if (token == null) {
+            token = GetNewToken (tokenType);
         }
-        return simpleToken as T;
+        return token as T;
     }
 
     private static AToken GetNewToken (ActionType tokenType)

@@ -60,9 +60,9 @@ public class TutorialHandPointer : ATutorialHand
       HasSetupPosition = true;
       // Moves the whole hand so the finger lands on the target. A target at (100,50) with the
       // finger at (80,40) shifts the hand by (20,10).
-      var bPointingAt  = PointingAt.position;
-      var aPointingAt  = _fingerPointer.transform.position;
-      transform.position += bPointingAt - aPointingAt;
+      var targetPosition  = PointingAt.position;
+      var fingerPosition  = _fingerPointer.transform.position;
+      transform.position += targetPosition - fingerPosition;
     }
 
     Show();
@@ -103,9 +103,9 @@ public class TutorialHandPointer : ATutorialHand
     // reports it done.
     if (Type == PointerType.ColorPickerButtonPointer)
     {
-      var bPointingAt  = PointingAt.position;
-      var aPointingAt  = _fingerPointer.transform.position;
-      transform.position += bPointingAt - aPointingAt;
+      var targetPosition  = PointingAt.position;
+      var fingerPosition  = _fingerPointer.transform.position;
+      transform.position += targetPosition - fingerPosition;
 
       if (!UIController.ColorPicker.IsShowing)
       {

@@ -40,17 +40,17 @@ public class TutorialHandTokenDragger : ATutorialHand
 
   protected AToken GetTutorialToken()
   {
-    var prefabTransform = TokenPoolManager.GetPrefabForTokenType(TokenType);
-    var newGO = (AToken)Instantiate(prefabTransform);
+    var tokenPrefab = TokenPoolManager.GetPrefabForTokenType(TokenType);
+    var newToken = (AToken)Instantiate(tokenPrefab);
 
-    newGO.Setup(TokenType, TokenInteractionType.Normal);
-    newGO.IsTutorialSpawnedToken = true;
+    newToken.Setup(TokenType, TokenInteractionType.Normal);
+    newToken.IsTutorialSpawnedToken = true;
     // The token is parented to the finger so it moves with the animation. Zero local position puts
     // it on the fingertip.
-    newGO.rectTransform.SetParent(_fingerPointer, true);
+    newToken.rectTransform.SetParent(_fingerPointer, true);
     // Local position of new instance
-    newGO.rectTransform.localPosition = Vector3.zero;
-    newGO.rectTransform.localScale = UIController.TokenScale;
+    newToken.rectTransform.localPosition = Vector3.zero;
+    newToken.rectTransform.localScale = UIController.TokenScale;
 
     // Callbakc when dragging starts
     Func<AToken, bool> startDragCallback = (t) =>
@@ -72,9 +72,9 @@ public class TutorialHandTokenDragger : ATutorialHand
         return true;
       };
 
-    newGO.AllowInteractionRecursive(startDragCallback);
+    newToken.AllowInteractionRecursive(startDragCallback);
 
-    return newGO;
+    return newToken;
   }
   public void SpawnToken()
   {

@@ -80,11 +80,11 @@ public class TutorialManager : MonoBehaviour
         break;
       case TutorialType.PointingAtToken:
         // First throws if no spawner in the toolbox has this token type.
-        var prefabTransform = UIController.ToolBox.TokenSpawners.First(i => i.TokenType == info.TokenType);
+        var tokenSpawner = UIController.ToolBox.TokenSpawners.First(i => i.TokenType == info.TokenType);
         var tutorialHandPointer = info.Tutorial as TutorialHandPointer;
         tutorialHandPointer.gameObject.SetActive(true);
         tutorialHandPointer.TokenType= info.TokenType;
-        tutorialHandPointer.PointingAt = prefabTransform.transform;
+        tutorialHandPointer.PointingAt = tokenSpawner.transform;
         tutorialHandPointer.PlayTutorial(TutorialIsDone);
         break;
       case TutorialType.PointingAtPlayButton:

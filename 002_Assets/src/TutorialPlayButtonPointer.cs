@@ -52,9 +52,9 @@ public class TutorialPlayButtonPointer : TutorialHandPointer
       {
         // Recomputed on every play, unlike the base class, so the hand follows the button if it
         // moved.
-        var b = _playbutton.transform.position;
-        var a = _fingerPointer.transform.position;
-        transform.position += b - a;
+        var buttonPosition = _playbutton.transform.position;
+        var fingerPosition = _fingerPointer.transform.position;
+        transform.position += buttonPosition - fingerPosition;
 
        Show();
        StartCoroutine(LoopPress(fingerPressTime));

@@ -76,11 +76,11 @@ public class TwoBranchToken : AToken, IConditionalToken
     _branchScaler = GetComponentInChildren<RepeatScaler>();
     ParameterPicker = GetComponentInChildren<TwoBranchTokenParameterPicker>();
 
-    var trueToken = transform.Find("Token/BranchContainer/InsideBranchPlacement");
-    _insideBranchPlacement = trueToken.GetComponent<Placement>();
+    var insidePlacementTransform = transform.Find("Token/BranchContainer/InsideBranchPlacement");
+    _insideBranchPlacement = insidePlacementTransform.GetComponent<Placement>();
 
-    var falseToken = transform.Find("Token/BranchContainer/EndContainer/outsideBranchPlacement");
-    _outsideBranchPlacement = falseToken.GetComponent<Placement>();
+    var outsidePlacementTransform = transform.Find("Token/BranchContainer/EndContainer/outsideBranchPlacement");
+    _outsideBranchPlacement = outsidePlacementTransform.GetComponent<Placement>();
   }
 
   /// <summary>
@@ -105,15 +105,15 @@ public class TwoBranchToken : AToken, IConditionalToken
 
     if (InsideBranchPlacement.TokenInPlacement != null)
     {
-      var trueToken = InsideBranchPlacement.TokenInPlacement as AToken;
-      foreach (var token in trueToken.GetAllChildTokens())
+      var insideToken = InsideBranchPlacement.TokenInPlacement;
+      foreach (var token in insideToken.GetAllChildTokens())
         yield return token;
     }
 
     if (OutsideBranchPlacement.TokenInPlacement != null)
     {
-      var falseToken = OutsideBranchPlacement.TokenInPlacement as AToken;
-      foreach (var token in falseToken.GetAllChildTokens())
+      var outsideToken = OutsideBranchPlacement.TokenInPlacement;
+      foreach (var token in outsideToken.GetAllChildTokens())
         yield return token;
     }
   }

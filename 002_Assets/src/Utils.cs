@@ -71,15 +71,15 @@ public static class Utils {
 		var handleSize = (scrollRect.transform as RectTransform).rect.size * 0.5f;
 		var contentSize = content.rect.size;
 
-		Vector3 gemPos = content.InverseTransformPoint(itemInScrollRect.position);
+		Vector3 itemPosition = content.InverseTransformPoint(itemInScrollRect.position);
 
-		gemPos += new Vector3 (itemInScrollRect.rect.size.x , itemInScrollRect.rect.size.y, 0) * 0.25f;
+		itemPosition += new Vector3 (itemInScrollRect.rect.size.x , itemInScrollRect.rect.size.y, 0) * 0.25f;
 		
 		// Example: content width 1000 and scroll rect width 400 give handleSize.x 200; an item at
 		// x 400 gives 400 / 800 = 0.5, and the ratio step below makes it 0.5 - 0.5 * 0.2 = 0.4.
 		var targetLocalValue = new Vector2(
-			Mathf.Clamp01(gemPos.x / (contentSize.x - handleSize.x)),
-			1f - Mathf.Clamp01(gemPos.y / -(contentSize.y - handleSize.y)));
+			Mathf.Clamp01(itemPosition.x / (contentSize.x - handleSize.x)),
+			1f - Mathf.Clamp01(itemPosition.y / -(contentSize.y - handleSize.y)));
 		
 		var oneWidthRatio = new Vector2(handleSize.x / contentSize.x, handleSize.y / contentSize.y);
 		
