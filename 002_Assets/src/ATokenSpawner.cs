@@ -59,8 +59,7 @@ public class ATokenSpawner : UIBehaviour, IEventSystemHandler, IPointerDownHandl
 
 	private void UpdateCounterText()
 	{
-		var counterText = MaxSpawnCount - SpawnedTokenCount;
-		_counterText.text = counterText.ToString();
+		_counterText.text = (MaxSpawnCount - SpawnedTokenCount).ToString();
 	}
 
 	public void OnDrag(PointerEventData eventData)

@@ -73,7 +73,7 @@ public class DebugUIPanel : UIBehaviour
 			var scaleVec = new Vector3(scale, scale, 1);
 
 			startToken.rectTransform.localScale = scaleVec;
-			_debugPointer.GetComponent<RectTransform>().localScale = scaleVec;
+			_debugPointer.localScale = scaleVec;
 
 			//Shrink the scrollrect content size by an amount because the scale property doesn't take effect until unity
 			//refreshes down the line, this would cause the sizeDelta of this construct to be that of prior to refresh.
@@ -116,8 +116,7 @@ public class DebugUIPanel : UIBehaviour
 			var isTrue = _simulationController.CheckCurrentCondition();
 
 			var indicator = isTrue ? TrueIndicator : FalseIndicator;
-			var location = condition.ParameterPicker.transform.position;
-			indicator.transform.position = location;
+			indicator.transform.position = condition.ParameterPicker.transform.position;
 			indicator.CrossFadeAlpha(1, TRUE_FALSE_INDICATOR_FADE_TIME, false);
 		}
 	}

@@ -22,7 +22,7 @@ public class EdgeTile : Tile, IInteractableWorldObject {
 	/// </summary>
 	public void SetupEdgeTile() {
 		if (EnvironmentController.CurrentEnvironment == EnvironmentType.Forest) {
-			var totalBoardHeight = (int) GameController.GameBoard.BoardHeight;
+			var totalBoardHeight = GameController.GameBoard.BoardHeight;
 			var edgeTile = GetActiveTile();
 			var edgeTileLocationY = Location.Y;
 

@@ -145,9 +145,8 @@ public class LOSEnemyVision : MonoBehaviour
     private bool IsVisionObscured(HashSet<Radiant.Core.Location> tilesCovered, BoxesGameBoard board)
     {
         var enemy = _parent.BoardObject;
-        int count = tilesCovered.Count;
         // Fewer tiles than VisionLength means something cut the line short.
-        if (count != enemy.VisionLength)
+        if (tilesCovered.Count != enemy.VisionLength)
         {
             return true;
         }

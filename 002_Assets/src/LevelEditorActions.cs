@@ -71,8 +71,7 @@ public class TileManipulator : MonoBehaviour, IManipulator
             }
             if (ObjectToPlace != BoardObjectType.None)
             {
-                var BoardObject = BoardFactory.Get(ObjectToPlace);
-                return TileChanges.PlacingObject(BoardObject);
+                return TileChanges.PlacingObject(BoardFactory.Get(ObjectToPlace));
             }
             // Empty returns a placement with a null object, which lets the tool clear a tile's
             // object.

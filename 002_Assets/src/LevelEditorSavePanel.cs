@@ -182,8 +182,7 @@ public class LevelEditorSavePanel : MonoBehaviour
     /// </summary>
     public void SaveButtonClicked()
     {
-        var toSave = CreateLevelInfo();
-        var jsonContent = JsonConvert.SerializeObject(toSave, Formatting.Indented);
+        var jsonContent = JsonConvert.SerializeObject(CreateLevelInfo(), Formatting.Indented);
 
         var directory = Application.dataPath + "/GameAssets/Resources/GeneratedLevels";
         if (!Directory.Exists(directory))

@@ -102,8 +102,7 @@ public static class LevelManager
 
     public static LevelInfo GetLevelInfo(string levelName)
     {
-        var path = _boardsFolderPath + levelName;
-        return GetLevelInfoWithPath(path);
+        return GetLevelInfoWithPath(_boardsFolderPath + levelName);
     }
 
     /// <summary>

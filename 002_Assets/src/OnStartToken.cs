@@ -151,8 +151,7 @@ public class OnStartToken : SimpleToken
         // When several entries share a level, only the first is used.
         if(preassembledTrees.Any(i => i.Level == levelId))
         {
-            var assembledTree = AssembleTokenTree(preassembledTrees.First(i => i.Level == levelId).ActionTreeCode);
-            return assembledTree;
+            return AssembleTokenTree(preassembledTrees.First(i => i.Level == levelId).ActionTreeCode);
         }
         return 0;
     }

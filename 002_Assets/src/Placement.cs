@@ -187,8 +187,7 @@ public class Placement : UIBehaviour, IPlacement {
 	/// </summary>
 	public void DetachedChild () {
 		if(TokenInPlacement) {
-			var currentTokenInPlacement = TokenInPlacement;
-			OpenPlacement(currentTokenInPlacement, true);
+			OpenPlacement(TokenInPlacement, true);
 			TokenInPlacement = null;
 		}
 	}

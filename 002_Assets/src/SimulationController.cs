@@ -106,7 +106,7 @@ public class SimulationController : MonoBehaviour
         // Only actions linked to a token get highlighted; others still advance the board.
         if (_tree.ActionToTokenMap.ContainsKey(next.Action))
         {
-            _currentToken = (AToken)_tree.ActionToTokenMap[next.Action];
+            _currentToken = _tree.ActionToTokenMap[next.Action];
             _currentToken.ExecutionStarts();
 
             var tokenCallback = OnSimulationStepToken;
@@ -250,7 +250,7 @@ public class SimulationController : MonoBehaviour
         _stepIndex++;
         ActionTree<BoxesGameBoard, ABoxesAction>.StateActionPair currentBoardState = _executionSteps[_stepIndex];
         UnityBoard.MapOntoUnityBoard(currentBoardState.GameBoard);
-        return (AToken) _tree.ActionToTokenMap[currentBoardState.Action];
+        return _tree.ActionToTokenMap[currentBoardState.Action];
     }
 
     public AToken StepPrevious()
@@ -258,6 +258,6 @@ public class SimulationController : MonoBehaviour
         _stepIndex--;
         ActionTree<BoxesGameBoard, ABoxesAction>.StateActionPair currentBoardState = _executionSteps[_stepIndex];
         UnityBoard.MapOntoUnityBoard(currentBoardState.GameBoard);
-        return (AToken)_tree.ActionToTokenMap[currentBoardState.Action];
+        return _tree.ActionToTokenMap[currentBoardState.Action];
     }
 }

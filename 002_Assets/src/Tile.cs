@@ -26,10 +26,9 @@ public class Tile : MonoBehaviour, IPrefabInitializer<TileType> {
         // would then throw.
         var activeTile = GetActiveTile();
         activeTile.SetActive(true);
-        var i = 90;
         // Random.Range with int arguments excludes the upper bound, so this yields 0, 90 or 180
         // degrees, never 270.
-        var rand = i * UnityEngine.Random.Range(0, 3);
+        var rand = 90 * UnityEngine.Random.Range(0, 3);
         activeTile.transform.localEulerAngles = activeTile.transform.localEulerAngles + new Vector3(0, rand);
     }
 

@@ -86,7 +86,7 @@ public class TokenPoolManager : MonoBehaviour
 
     private static AToken Instantiate(ActionType tokenType)
     {
-        return (AToken)Instantiate(GetPrefabForTokenType(tokenType));
+        return Instantiate(GetPrefabForTokenType(tokenType));
     }
 
     public static AToken GetPrefabForTokenType(ActionType tokenType)

@@ -77,7 +77,7 @@ public class TrashBin : MonoBehaviour
 		Shown = _binLid.enabled = _binBase.enabled = _trashbinBackground.enabled = true;
 		_binBase.gameObject.SetActive(true);
 
-		iTween.ScaleTo(_bin.gameObject,Vector3.one,LID_ROTATION_SPEED);
+		iTween.ScaleTo(_bin,Vector3.one,LID_ROTATION_SPEED);
 		_trashbinBackground.CrossFadeAlpha(1, FADE_TIME, false);
 	}
 
@@ -87,7 +87,7 @@ public class TrashBin : MonoBehaviour
 		Shown = false;
 
 		_trashbinBackground.CrossFadeAlpha(0, FADE_TIME, false);
-		iTween.ScaleTo(_bin.gameObject,iTween.Hash("scale", new Vector3(0.7f, 0.7f), "time", LID_ROTATION_SPEED, "easetype", iTween.EaseType.spring) );
+		iTween.ScaleTo(_bin,iTween.Hash("scale", new Vector3(0.7f, 0.7f), "time", LID_ROTATION_SPEED, "easetype", iTween.EaseType.spring) );
 
 		// The parts are disabled after 0.1 s, before the 0.2 s scale and fade finish, so the
 		// shrink is only partly visible.

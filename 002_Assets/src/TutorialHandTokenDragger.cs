@@ -41,7 +41,7 @@ public class TutorialHandTokenDragger : ATutorialHand
   protected AToken GetTutorialToken()
   {
     var tokenPrefab = TokenPoolManager.GetPrefabForTokenType(TokenType);
-    var newToken = (AToken)Instantiate(tokenPrefab);
+    var newToken = Instantiate(tokenPrefab);
 
     newToken.Setup(TokenType, TokenInteractionType.Normal);
     newToken.IsTutorialSpawnedToken = true;

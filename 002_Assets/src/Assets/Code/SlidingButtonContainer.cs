@@ -41,9 +41,7 @@ namespace Assets.Code
 			var exitButton = transform.Find("SettingsButton/Mask/SettingsButtonLayout/ExitButton");
 			if (exitButton != null)
 			{
-				var v = exitButton.GetComponent<Button>();
-
-				v.onClick.AddListener(
+				exitButton.GetComponent<Button>().onClick.AddListener(
 					() =>
 					{
 						// Inside a level, exit returns to the world map; from any other scene it
