@@ -28,14 +28,14 @@ class DeathTrapTile : Tile, IInteractableWorldObject {
 			}
 
 			EnvironmentController.PlayFallThroughTrapSound(movableObject.Type, false);
-			movableObject.ShrinkAndDestroy(0, 2f);
+			movableObject.ShrinkAndDestroy(FALL_SHRINK_DELAY, FALL_SHRINK_TIME);
 		}
 		else if (Type == TileType.CollisionDeathTrapTile)
 		{
 		    // Turning the collider off first keeps it from firing further triggers while it
 		    // shrinks.
 		    other.enabled = false; // Disable the collider on the object immediately
-			movableObject.ShrinkAndDestroy(COLLISION_SHRINK_DELAY, 1f);
+			movableObject.ShrinkAndDestroy(COLLISION_SHRINK_DELAY, COLLISION_SHRINK_TIME);
 			EnvironmentController.PlayCollisionTrapSound(movableObject.Type);
 			EnvironmentController.PlayCollisionTrapParticles(transform.position);
 			Punch();

@@ -53,7 +53,7 @@ public class EdgeTile : Tile, IInteractableWorldObject {
 
 		if (IsCollisionTile) {
 		    other.enabled = false; // Disable the collider on the object immediately
-			movableObject.ShrinkAndDestroy(COLLISION_SHRINK_DELAY, 1f);
+			movableObject.ShrinkAndDestroy(COLLISION_SHRINK_DELAY, COLLISION_SHRINK_TIME);
 			EnvironmentController.PlayCollisionTrapSound(movableObject.Type);
 			EnvironmentController.PlayCollisionTrapParticles(transform.position);
 			Punch();
@@ -61,7 +61,7 @@ public class EdgeTile : Tile, IInteractableWorldObject {
 		else {
 			EnvironmentController.PlayFallThroughTrapSound(movableObject.Type, IsWaterException);
 			EnvironmentController.PlayFallThroughTrapParticles(transform.position);
-			movableObject.ShrinkAndDestroy(0, 2f);
+			movableObject.ShrinkAndDestroy(FALL_SHRINK_DELAY, FALL_SHRINK_TIME);
 		}
 
 		EnvironmentController.DyingObject = null;

@@ -187,7 +187,7 @@ public static class LevelManager
             environmentStart = (MAX_ENVIRONMENT_BOARD_HEIGHT - boardHeight) / 2f;
         }
         
-        boardRoot.transform.position = new Vector3((7 - boardWidth) / 2f, boardRoot.transform.position.y, environmentStart);
+        boardRoot.transform.position = new Vector3((MAX_ENVIRONMENT_BOARD_WIDTH - boardWidth) / 2f, boardRoot.transform.position.y, environmentStart);
     }
 
     /// <summary>

@@ -137,7 +137,7 @@ public class Placement : UIBehaviour, IPlacement {
 			return;
 		}
 		
-		var newTargetHeight = 0f;
+		var newTargetHeight = DEFAULT_HEIGHT;
 		// An empty always-open slot closes to its visible default height instead of 0.
 		if(IsAlwaysOpen && (TokenInPlacement == false)) {
 			newTargetHeight = DEFAULT_HEIGHT_FOR_ALWAYS_OPEN;
@@ -174,7 +174,7 @@ public class Placement : UIBehaviour, IPlacement {
 			Scale(Mathf.Clamp(nextHeight, 0f, Mathf.Max(TargetHeight, CurrentHeight)));
 		}
 		
-		if( (TargetHeight == 0f)
+		if( (TargetHeight == DEFAULT_HEIGHT)
 		    && IsAlwaysOpen
 		    && (TokenInPlacement == false)) {
 			

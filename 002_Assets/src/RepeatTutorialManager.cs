@@ -27,7 +27,7 @@ public class RepeatTutorialManager : ForcedTutorialManager
     {
       case ForceTutorialState.DragInTwoBranchToken:
         TwoBranchTokenDragger.gameObject.SetActive(true);
-        StartCoroutine(Utils.Wait(.5f, () =>
+        StartCoroutine(Utils.Wait(DRAG_IN_REPEAT_WAIT_TIME, () =>
         {
           TwoBranchTokenDragger.TokenType = ActionType.RepeatUntil;
           TwoBranchTokenDragger.PlayTutorial(UpdateState);
