@@ -39,7 +39,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return _transform; } }
-        public GameObject gameObject { get { return this; } }
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
         public bool isStatic { get; set; }
